@@ -1,0 +1,433 @@
+using System;
+using System.Runtime.CompilerServices;
+using Boo.Lang.Runtime;
+using UnityEngine;
+using UnityScript.Lang;
+
+[Serializable]
+public class Chat : MonoBehaviour
+{
+
+	private GameObject button1;
+
+	private GameObject button2;
+
+	public GUISkin customSkin;
+
+	private float widthScale;
+
+	private float heightScale;
+
+	private string previousInput;
+
+	private string inputField;
+
+	private System.Collections.ArrayList entries;
+
+	private bool waited;
+
+	private int charLimit;
+
+	private int windowSize;
+
+	private bool showChat;
+
+	private bool quitMenu;
+
+	private SaveAndLoad saveAndLoad;
+
+	public float waitTimeChat;
+
+	private float repTimeout;
+
+	private float waitTimeRep;
+
+	private iAdLogin IAdLogin;
+
+	public GUIStyle style;
+
+	private float temp;
+
+	private Rect windowRect;
+
+	private NetworkLevelLoad networkLL;
+
+	private float timer;
+
+	public Chat()
+	{
+		widthScale = (float)Screen.width / 480f;
+		heightScale = (float)Screen.height / 320f;
+		previousInput = string.Empty;
+		inputField = string.Empty;
+		entries = new System.Collections.ArrayList();
+		waited = true;
+		charLimit = 20;
+		waitTimeChat = 3f;
+		waitTimeRep = 60f;
+		temp = 99f;
+		windowRect = new Rect(0f * widthScale, 40f * heightScale, 480f * widthScale, 280f * heightScale);
+	}
+
+	public virtual void Start()
+	{
+		customSkin.label.fontSize = (int)(19f * heightScale);
+		customSkin.button.fontSize = (int)(19f * heightScale);
+		customSkin.textField.fontSize = (int)(16f * heightScale);
+		customSkin.customStyles[2].fontSize = (int)(14f * heightScale);
+		customSkin.customStyles[11].fontSize = (int)(14f * heightScale);
+		customSkin.customStyles[11].fontSize = (int)(14f * heightScale);
+		customSkin.customStyles[12].fontSize = (int)(14f * heightScale);
+		customSkin.customStyles[13].fontSize = (int)(14f * heightScale);
+		saveAndLoad = (SaveAndLoad)(object)GameObject.Find("SaveAndLoad").GetComponent(typeof(SaveAndLoad));
+		IAdLogin = (iAdLogin)(object)GameObject.Find("iAdLoginManager").GetComponent(typeof(iAdLogin));
+		timer = staticV.timePlayed;
+		if (staticV.DediServer)
+		{
+			inputField = "Developer";
+			staticV.name = "Developer";
+			charLimit = 40;
+			networkLL = (NetworkLevelLoad)(object)GameObject.Find("NetworkLevelLoad(Clone)").GetComponent(typeof(NetworkLevelLoad));
+		}
+		else if (((string)staticV.name == "  ") || ((string)staticV.name == " ") || ((string)staticV.name == "  "))
+		{
+			staticV.name = "anonymous";
+			inputField = "anonymous";
+		}
+		else
+		{
+			inputField = staticV.name;
+		}
+		repTimeout = staticV.repTimeoutStatic;
+	}
+
+	public virtual void FixedUpdate() //Unity calls this
+	{
+		if ((double)timer < 999999999999.0)
+		{
+			timer += Time.deltaTime;
+			staticV.timePlayed = (int)timer;
+		}
+		if ((repTimeout <= waitTimeRep) && (repTimeout > 0))
+		{
+			repTimeout -= Time.deltaTime;
+			staticV.repTimeoutStatic = (int)repTimeout;
+		}
+	}
+
+	public virtual void CloseChatWindow()
+	{
+		showChat = false;
+		inputField = string.Empty;
+	}
+
+	public virtual void DoMyWindow(int windowID)
+	{
+		GUILayout.BeginVertical(new GUILayoutOption[0]);
+		GUILayout.BeginHorizontal(new GUILayoutOption[0]);
+		if (GUILayout.Button("Drums", (GUIStyle)"button1", new GUILayoutOption[0]))
+		{
+			staticV.MapType = "Drums";
+			Debug.Log((object)"restarting map");
+			if ((networkLL != null))
+			{
+				networkLL.LevelLoad();
+			}
+		}
+		if (GUILayout.Button("Keyboard", (GUIStyle)"button1", new GUILayoutOption[0]))
+		{
+			staticV.MapType = "Keyboard";
+			Debug.Log((object)"keyboard map");
+			if ((networkLL != null))
+			{
+				networkLL.LevelLoad();
+			}
+		}
+		if (GUILayout.Button("Bass", (GUIStyle)"button1", new GUILayoutOption[0]))
+		{
+			staticV.MapType = "Bass Drop";
+			Debug.Log((object)"bass drop map");
+			if ((networkLL != null))
+			{
+				networkLL.LevelLoad();
+			}
+		}
+		if (GUILayout.Button("Riffs", (GUIStyle)"button1", new GUILayoutOption[0]))
+		{
+			staticV.MapType = "Flappy Riffs";
+			Debug.Log((object)"flappy riffs map");
+			if ((networkLL != null))
+			{
+				networkLL.LevelLoad();
+			}
+		}
+		GUILayout.EndHorizontal();
+		for (int i = 0; i < Network.connections.Length; i++)
+		{
+			if (GUILayout.Button(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Kick P", (object)Network.connections[i]), ": Ping- "), (object)Network.GetAveragePing(Network.connections[i])), " ms"), (GUIStyle)"button1", new GUILayoutOption[0]))
+			{
+				Debug.Log((object)RuntimeServices.op_Addition("kicking: ", Network.connections[i].ipAddress));
+				Network.CloseConnection(Network.connections[i], true);
+			}
+		}
+		GUILayout.EndVertical();
+	}
+
+	public virtual void checkWords()
+	{
+		inputField = inputField.Replace("A", "a");
+		inputField = inputField.Replace("B", "b");
+		inputField = inputField.Replace("C", "c");
+		inputField = inputField.Replace("D", "d");
+		inputField = inputField.Replace("E", "e");
+		inputField = inputField.Replace("F", "f");
+		inputField = inputField.Replace("G", "g");
+		inputField = inputField.Replace("H", "h");
+		inputField = inputField.Replace("I", "i");
+		inputField = inputField.Replace("J", "j");
+		inputField = inputField.Replace("K", "k");
+		inputField = inputField.Replace("L", "l");
+		inputField = inputField.Replace("M", "m");
+		inputField = inputField.Replace("N", "n");
+		inputField = inputField.Replace("O", "o");
+		inputField = inputField.Replace("P", "p");
+		inputField = inputField.Replace("Q", "q");
+		inputField = inputField.Replace("R", "r");
+		inputField = inputField.Replace("S", "s");
+		inputField = inputField.Replace("T", "t");
+		inputField = inputField.Replace("U", "u");
+		inputField = inputField.Replace("V", "v");
+		inputField = inputField.Replace("W", "w");
+		inputField = inputField.Replace("X", "x");
+		inputField = inputField.Replace("Y", "y");
+		inputField = inputField.Replace("Z", "z");
+		inputField = inputField.Replace("penis", "pasta");
+		inputField = inputField.Replace("vagina", "oreo");
+		inputField = inputField.Replace("asshole", "bottom");
+		inputField = inputField.Replace("fuck", "love");
+		inputField = inputField.Replace("bitch", "bunny");
+		inputField = inputField.Replace("shit", "poo");
+		inputField = inputField.Replace("cock", "cake");
+		inputField = inputField.Replace("twat", "fish");
+		inputField = inputField.Replace("slut", "stig");
+		inputField = inputField.Replace("dick", "sock");
+		inputField = inputField.Replace("cunt", "nice");
+		inputField = inputField.Replace("nigga", "bro");
+		inputField = inputField.Replace("nigger", "pony");
+		inputField = inputField.Replace("pussy", "kitty");
+		inputField = inputField.Replace("bastard", "sausage");
+		inputField = inputField.Replace("fag", "pug");
+		inputField = inputField.Replace("gay", "joy");
+		inputField = inputField.Replace("{", "*");
+		inputField = inputField.Replace("}", "*");
+		inputField = inputField.Replace("\\", "%");
+		inputField = inputField.Replace("sex", "ham");
+		inputField = inputField.Replace("s h i t", "butter");
+		inputField = inputField.Replace("b i t c h", "bacon");
+		inputField = inputField.Replace("f u c k", "potato");
+		inputField = inputField.Replace("fk ", "lol");
+		inputField = inputField.Replace("fuk", "eat");
+		inputField = inputField.Replace("fck", "pea");
+		inputField = inputField.Replace("whore", "party");
+		inputField = inputField.Replace("c u n t", "alien");
+		inputField = inputField.Replace("negro", "calm");
+		inputField = inputField.Replace("niga", "wind");
+		inputField = inputField.Replace("weed", "mud");
+		inputField = inputField.Replace("sperm", "flower");
+		inputField = inputField.Replace("bich", "ball");
+		inputField = inputField.Replace("****", "#");
+		inputField = inputField.Replace("$$$$", "€");
+		inputField = inputField.Replace("%%%%", "§");
+		inputField = inputField.Replace("wwww", "w");
+		inputField = inputField.Replace("mmmm", "m");
+		inputField = inputField.Replace("oooo", "o");
+	}
+
+	public virtual void checkDev()
+	{
+		if (!staticV.DediServer)
+		{
+			inputField = inputField.Replace("Developer", "imposter");
+			inputField = inputField.Replace(" developer", "imposter");
+			inputField = inputField.Replace("developer ", "imposter");
+			inputField = inputField.Replace("developer:", "imposter");
+			inputField = inputField.Replace("developer", "imposter");
+		}
+	}
+
+	[RPC]
+	public virtual void ApplyGlobalChatText(string str, int mine)
+	{
+		ChatEntry entry = new ChatEntry();
+		entry.text = str;
+		if (mine == 2)
+		{
+			entry.sender = "System";
+			entry.mineA = true;
+			entry.mine = false;
+		}
+		else if (mine == 1)
+		{
+			entry.sender = "me";
+			entry.mine = true;
+			entry.mineA = false;
+		}
+		else if (mine == 0)
+		{
+			entry.sender = "not me";
+			entry.mine = false;
+			entry.mineA = false;
+		}
+		else if (mine == 3)
+		{
+			if (str.Contains("Developer: /kick "))
+			{
+				Debug.Log((object)"killing *&^%£$£%");
+				str = str.Replace("Developer: /kick ", string.Empty);
+				Debug.Log((object)str);
+				if ((str == staticV.name))
+				{
+					Debug.Log((object)RuntimeServices.op_Addition(staticV.name, (object)" detected to be kicked"));
+					networkView.RPC("ApplyGlobalChatText", RPCMode.All, new object[2]
+					{
+						RuntimeServices.op_Addition("Kicked ", str),
+						2
+					});
+					Network.Disconnect(200);
+				}
+			}
+			else if (str.Contains("Developer: /ban "))
+			{
+				str = str.Replace("Developer: /ban ", string.Empty);
+				if ((str == staticV.name))
+				{
+					Debug.Log((object)RuntimeServices.op_Addition(staticV.name, (object)" detected to be tempbanned"));
+					staticV.tempBan = true;
+					networkView.RPC("ApplyGlobalChatText", RPCMode.All, new object[2]
+					{
+						RuntimeServices.op_Addition("Temp banned ", str),
+						2
+					});
+					Network.Disconnect(200);
+				}
+			}
+			else if (str.Contains("Developer: /fullban "))
+			{
+				str = str.Replace("Developer: /fullban ", string.Empty);
+				if ((str == staticV.name))
+				{
+					Debug.Log((object)"detected, perm ban");
+					staticV.fullBan = 1;
+					PlayerPrefs.SetInt("FULLBAN", staticV.fullBan);
+					networkView.RPC("ApplyGlobalChatText", RPCMode.All, new object[2]
+					{
+						RuntimeServices.op_Addition("Fully banned ", str),
+						2
+					});
+					Network.Disconnect(200);
+				}
+			}
+			else if (str.Contains("Developer: /wait "))
+			{
+				str = str.Replace("Developer: /wait ", string.Empty);
+				temp = 99f;
+				if (((float.TryParse(str, out temp) && (temp >= 0.1f)) && (temp <= 99f)))
+				{
+					Debug.Log((object)RuntimeServices.op_Addition("setting time", (object)temp));
+					waitTimeChat = temp;
+					ApplyGlobalChatText(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Chat wait time ", (object)waitTimeChat), "s"), 2);
+				}
+			}
+			else if (str.Contains("Developer: /waitcam "))
+			{
+				str = str.Replace("Developer: /waitcam ", string.Empty);
+				temp = 99f;
+				if (((float.TryParse(str, out temp) && (temp >= 0.1f)) && (temp <= 99f)))
+				{
+					Debug.Log((object)RuntimeServices.op_Addition("setting time Cam", (object)temp));
+					Camera.main.SendMessage("WaitTimeTouch", (object)temp);
+					ApplyGlobalChatText(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Touch wait time ", (object)temp), "s"), 2);
+				}
+			}
+			else if (str.Contains("/rep "))
+			{
+				Debug.Log((object)RuntimeServices.op_Addition("detected, rep ", str));
+				str = str.Replace("/rep ", string.Empty);
+				if ((str == staticV.name))
+				{
+					Debug.Log((object)"detected, sending rep");
+					networkView.RPC("ApplyGlobalChatText", RPCMode.All, new object[2]
+					{
+						RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(staticV.name, " has "), (object)staticV.rep), " Rep"),
+						2
+					});
+					if ((saveAndLoad != null))
+					{
+						saveAndLoad.saveGame();
+					}
+				}
+			}
+			else if (str.Contains("/time "))
+			{
+				Debug.Log((object)RuntimeServices.op_Addition("detected, time ", str));
+				str = str.Replace("/time ", string.Empty);
+				if ((str == staticV.name))
+				{
+					Debug.Log((object)"detected, sending time");
+					networkView.RPC("ApplyGlobalChatText", RPCMode.All, new object[2]
+					{
+						RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(staticV.name, " has "), (object)staticV.timePlayed), " total time"),
+						2
+					});
+				}
+			}
+			else if (str.Contains("/adInt"))
+			{
+				Debug.Log((object)RuntimeServices.op_Addition("detected ad Int ", str));
+				if ((IAdLogin != null))
+				{
+					IAdLogin.createInt();
+				}
+			}
+			else if (str.Contains("/adBanner"))
+			{
+				Debug.Log((object)RuntimeServices.op_Addition("detected ad Banner ", str));
+				if ((IAdLogin != null))
+				{
+					IAdLogin.createBanner();
+				}
+			}
+			else if (str.Contains("++ "))
+			{
+				Debug.Log((object)RuntimeServices.op_Addition("detected, give rep ", str));
+				str = str.Replace("++ ", string.Empty);
+				if ((str == staticV.name))
+				{
+					Debug.Log((object)"detected, giving rep");
+					staticV.rep++;
+					networkView.RPC("ApplyGlobalChatText", RPCMode.All, new object[2]
+					{
+						RuntimeServices.op_Addition("1 Rep given to ", staticV.name),
+						2
+					});
+				}
+			}
+		}
+		if (mine != 3)
+		{
+			entries.Add((object)entry);
+		}
+	}
+
+	public virtual System.Collections.IEnumerator pleaseWait()
+	{
+		waited = false;
+		if (staticV.DediServer)
+		{
+			waited = true;
+			yield break;
+		}
+		yield return (object)new WaitForSeconds(waitTimeChat);
+		waited = true;
+	}
+}
