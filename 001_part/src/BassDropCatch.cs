@@ -4,6 +4,7 @@ using System.Collections;
 public class BassDropCatch : MonoBehaviour {
 
 	public BassDrop bassDrop;
+	public FlappyRiffs flappyRiffs;
 
 	private bool IsServer;
 	public MeshRenderer object1;
@@ -31,8 +32,14 @@ public class BassDropCatch : MonoBehaviour {
 
 		if (IsServer){
 			yield return new WaitForSeconds(0.5f);
-			bassDrop.spawn();
-	        bassDrop.scoreUp();
+			if (bassDrop){
+				bassDrop.spawn();
+		        bassDrop.scoreUp();
+			}
+			if (flappyRiffs){
+				flappyRiffs.spawn();
+				flappyRiffs.scoreUp();
+			}
 		}
 	}
 
