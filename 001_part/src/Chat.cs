@@ -79,6 +79,8 @@ public class Chat : MonoBehaviour
 		customSkin.customStyles[11].fontSize = (int)(14f * heightScale);
 		customSkin.customStyles[12].fontSize = (int)(14f * heightScale);
 		customSkin.customStyles[13].fontSize = (int)(14f * heightScale);
+		button1 = GameObject.Find("Button1");
+		button2 = GameObject.Find("Button2");
 		saveAndLoad = (SaveAndLoad)(object)GameObject.Find("SaveAndLoad").GetComponent(typeof(SaveAndLoad));
 		IAdLogin = (iAdLogin)(object)GameObject.Find("iAdLoginManager").GetComponent(typeof(iAdLogin));
 		timer = staticV.timePlayed;
@@ -112,6 +114,129 @@ public class Chat : MonoBehaviour
 		{
 			repTimeout -= Time.deltaTime;
 			staticV.repTimeoutStatic = (int)repTimeout;
+		}
+	}
+
+	public virtual void OnGUI()
+	{
+		if (MiraViaManager.showingMiraVia)
+		{
+			return;
+		}
+		GUI.skin = customSkin;
+		if (GUI.Button(new Rect(380f * widthScale, 0f * heightScale, 100f * widthScale, 40f * heightScale), "Chat"))
+		{
+			if ((button1 != null))
+			{
+				button1.audio.Play();
+			}
+			if (showChat)
+			{
+				CloseChatWindow();
+			}
+			else
+			{
+				showChat = true;
+				inputField = string.Empty;
+			}
+		}
+		if (!showChat)
+		{
+			return;
+		}
+		if (staticV.DediServer)
+		{
+			windowRect = GUI.Window(0, windowRect, DoMyWindow, "Admin");
+		}
+		GUI.BeginScrollView(new Rect(300f * widthScale, 45f * heightScale, 180f * widthScale, 145f * heightScale), Vector2.zero, new Rect(0f, 0f, 165f * widthScale, (float)windowSize * heightScale));
+		windowSize = 0;
+		foreach (ChatEntry entry in entries)
+		{
+			Rect rect = new Rect(0f, (float)windowSize * heightScale, 165f * widthScale, 20f * heightScale);
+			if (entry.mineA)
+			{
+				GUI.Label(rect, RuntimeServices.op_Addition(RuntimeServices.op_Addition(entry.sender, ": "), entry.text), style);
+			}
+			else if (!entry.mine)
+			{
+				GUI.Label(rect, entry.text, style);
+			}
+			else
+			{
+				GUI.Label(rect, entry.text);
+			}
+			windowSize += 20;
+		}
+		GUI.EndScrollView();
+		inputField = GUI.TextField(new Rect(300f * widthScale, 195f * heightScale, 180f * widthScale, 30f * heightScale), inputField, charLimit);
+		if (quitMenu)
+		{
+			GUI.Label(new Rect(300f * widthScale, 230f * heightScale, 180f * widthScale, 20f * heightScale), "Leave the game?");
+			if (GUI.Button(new Rect(300f * widthScale, 250f * heightScale, 85f * widthScale, 30f * heightScale), "Yes"))
+			{
+				if ((button2 != null))
+				{
+					button2.audio.Play();
+				}
+				quitMenu = false;
+				if ((saveAndLoad != null))
+				{
+					saveAndLoad.saveGame();
+				}
+				Network.Disconnect();
+			}
+			if (GUI.Button(new Rect(395f * widthScale, 250f * heightScale, 85f * widthScale, 30f * heightScale), "No"))
+			{
+				quitMenu = false;
+			}
+			return;
+		}
+		if (GUI.Button(new Rect(395f * widthScale, 230f * heightScale, 85f * widthScale, 40f * heightScale), "Quit"))
+		{
+			if ((button2 != null))
+			{
+				button2.audio.Play();
+			}
+			quitMenu = true;
+		}
+		if (GUI.Button(new Rect(300f * widthScale, 230f * heightScale, 85f * widthScale, 40f * heightScale), "Send") && waited)
+		{
+			checkWords();
+			checkDev();
+			if ((inputField != string.Empty) && (inputField != previousInput))
+			{
+				if ((button1 != null))
+				{
+					button1.audio.Play();
+				}
+				previousInput = inputField;
+				if (inputField.StartsWith("/") || inputField.StartsWith("++ "))
+				{
+					if (!inputField.StartsWith("++ ") || (repTimeout <= 0))
+					{
+						if (inputField.StartsWith("++ "))
+						{
+							repTimeout = waitTimeRep;
+						}
+						networkView.RPC("ApplyGlobalChatText", RPCMode.All, new object[2]
+						{
+							staticV.DediServer ? RuntimeServices.op_Addition("Developer: ", inputField) : inputField,
+							3
+						});
+					}
+				}
+				else
+				{
+					networkView.RPC("ApplyGlobalChatText", RPCMode.Others, new object[2]
+					{
+						RuntimeServices.op_Addition(RuntimeServices.op_Addition(staticV.name, ": "), inputField),
+						0
+					});
+					ApplyGlobalChatText(RuntimeServices.op_Addition(RuntimeServices.op_Addition(staticV.name, ": "), inputField), 1);
+				}
+				inputField = string.Empty;
+				((MonoBehaviour)this).StartCoroutine(pleaseWait());
+			}
 		}
 	}
 

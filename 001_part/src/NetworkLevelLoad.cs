@@ -42,6 +42,7 @@ public virtual void LevelLoad() {
 [RPC]
 public virtual IEnumerator LoadLevel(string mapType, int levelPrefix) {
     lastLevelPrefix = levelPrefix;
+    closeChats();
     // Holds group 0 sends and incoming messages until the new scene exists; two frame waits let
     // Application.LoadLevel finish.
     Network.SetSendingEnabled(0, false);

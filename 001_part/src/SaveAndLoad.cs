@@ -26,6 +26,10 @@ using UnityEngine;
 		if (staticV.scoreHighestBassDrop >= 999999) staticV.scoreHighestBassDrop = 999999;
 		if (staticV.scoreHighestBassDrop < 0) staticV.scoreHighestBassDrop = 0;
 		
+		staticV.scoreHighestFlappyRiffs = PlayerPrefs.GetInt("FLAPPYRIFFS");
+		if (staticV.scoreHighestFlappyRiffs >= 999999) staticV.scoreHighestFlappyRiffs = 999999;
+		if (staticV.scoreHighestFlappyRiffs < 0) staticV.scoreHighestFlappyRiffs = 0;
+		
 		staticV.name = PlayerPrefs.GetString("NAME");
 		// Empty names and names of one to three spaces become "anonymous".
 		if (staticV.name == "  " || staticV.name == "   " || staticV.name == " " || staticV.name == string.Empty) staticV.name = "anonymous";
@@ -43,6 +47,7 @@ using UnityEngine;
 		
 		if (staticV.rep >= 999999999) staticV.rep = 999999999;
 		if (staticV.scoreHighestBassDrop >= 999999) staticV.scoreHighestBassDrop = 999999;
+		if (staticV.scoreHighestFlappyRiffs >= 999999) staticV.scoreHighestFlappyRiffs = 999999;
 		
 		if (staticV.name == "  " || staticV.name == "   " || staticV.name == " " || staticV.name == string.Empty) staticV.name = "anonymous";
 		
@@ -53,6 +58,8 @@ using UnityEngine;
 		PlayerPrefs.SetInt("REP", (int)staticV.rep);
 		
 		PlayerPrefs.SetInt("BASSDROP", (int)staticV.scoreHighestBassDrop);
+		
+		PlayerPrefs.SetInt("FLAPPYRIFFS", (int)staticV.scoreHighestFlappyRiffs);
 		
 		PlayerPrefs.Save();
 		

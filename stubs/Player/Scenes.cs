@@ -159,7 +159,9 @@ public static class Scenes {
 		GameObject chat = new GameObject("Chat");
 		chat.tag = "Chat";
 		chat.AddComponent<NetworkView>();
-		chat.AddComponent<Chat>().customSkin = skin;
+		Chat chatScript = chat.AddComponent<Chat>();
+		chatScript.customSkin = skin;
+		chatScript.style = new GUIStyle("chatOthers");
 		foreach (string name in new[] { "MyTouch", "OthersTouch" }) {
 			GameObject marker = new GameObject(name);
 			marker.transform.position = new Vector3(-0.5f, -0.5f, 0);
