@@ -70,7 +70,7 @@ namespace UnityEngine {
 				Call(b, "Update", null);
 			}
 			foreach (Coroutine co in coroutines.ToArray()) {
-				if (!co.owner) {
+				if (!co.owner || !co.owner.gameObject.active) {
 					coroutines.Remove(co);
 				} else if (Ready(co)) {
 					Resume(co);
