@@ -70,18 +70,12 @@ namespace UnityEngine {
 			public double ping = -1;
 		}
 
-		class Buffered {
-			public int group, sender;
-			public byte[] message;
-		}
-
 		static readonly ConcurrentQueue<Action> queue = new ConcurrentQueue<Action>();
 		static readonly List<Peer> peers = new List<Peer>();
-		static readonly List<Buffered> buffered = new List<Buffered>();
+		static readonly List<(int group, int sender, byte[] message)> buffered = new List<(int, int, byte[])>();
 		static readonly List<(Peer, byte[])> held = new List<(Peer, byte[])>();
 		static readonly List<(int group, byte[] message, int except)> outbox = new List<(int, byte[], int)>();
 		static readonly HashSet<int> disabledGroups = new HashSet<int>();
-		static readonly Dictionary<(Type, string, int), MethodInfo> rpcMethods = new Dictionary<(Type, string, int), MethodInfo>();
 		static NetworkPeerType type;
 		static TcpListener listener;
 		static int session, myId, nextId = 1, levelPrefix;
@@ -109,10 +103,6 @@ namespace UnityEngine {
 				}
 				return peers.ConvertAll(p => new NetworkPlayer { id = p.id }).ToArray();
 			}
-		}
-
-		internal static int players {
-			get { return peers.Count + 1; }
 		}
 
 		public static NetworkConnectionError InitializeServer(int connections, int listenPort, bool useNat) {
@@ -147,10 +137,6 @@ namespace UnityEngine {
 		}
 
 		public static NetworkConnectionError Connect(HostData hostData) {
-			if (type != NetworkPeerType.Disconnected) {
-				Enqueue(session, () => Engine.Broadcast("OnFailedToConnect", NetworkConnectionError.AlreadyConnectedToServer));
-				return NetworkConnectionError.AlreadyConnectedToServer;
-			}
 			Reset();
 			type = NetworkPeerType.Connecting;
 			string ip = hostData.ip[0];
@@ -203,7 +189,8 @@ namespace UnityEngine {
 			}
 		}
 
-		// The mean round trip of the pings sent each second, in ms; -1 before the first answer.
+		// A running average of the round trips of the pings sent each second, in ms; -1 before the
+		// first answer.
 		public static int GetAveragePing(NetworkPlayer player) {
 			Peer p = peers.Find(x => x.id == player.id);
 			return p == null ? -1 : (int)Math.Round(p.ping);
@@ -257,14 +244,12 @@ namespace UnityEngine {
 			if (type != NetworkPeerType.Server || peers.Count == 0) {
 				return;
 			}
-			foreach (GameObject go in Engine.objects.ToArray()) {
-				foreach (Component c in go.active ? go.components.ToArray() : new Component[0]) {
-					Transform t = c is NetworkView ? ((NetworkView)c).observed as Transform : null;
-					if (t != null) {
-						byte[] message = Pack(w => { w.Write(Position); w.Write(t.gameObject.name); WriteArg(w, t.position); });
-						foreach (Peer p in peers.ToArray()) {
-							Write(p, message);
-						}
+			foreach (NetworkView view in Object.FindObjectsOfType(typeof(NetworkView))) {
+				Transform t = view.observed as Transform;
+				if (t != null) {
+					byte[] message = Pack(w => { w.Write(Position); w.Write(t.gameObject.name); WriteArg(w, t.position); });
+					foreach (Peer p in peers.ToArray()) {
+						Write(p, message);
 					}
 				}
 			}
@@ -318,7 +303,7 @@ namespace UnityEngine {
 				}
 			});
 			if (isServer && mode == RPCMode.AllBuffered) {
-				buffered.Add(new Buffered { group = view.group, sender = myId, message = message });
+				buffered.Add((view.group, myId, message));
 			}
 			if (!(isServer && mode == RPCMode.Server)) {
 				Out(view.group, message, -1);
@@ -355,7 +340,7 @@ namespace UnityEngine {
 			p.id = nextId++;
 			peers.Add(p);
 			Write(p, Pack(w => { w.Write(Welcome); w.Write(p.id); }));
-			foreach (Buffered b in buffered) {
+			foreach (var b in buffered) {
 				Write(p, b.message);
 			}
 			Engine.Print("network: player " + p.id + " connected");
@@ -448,7 +433,7 @@ namespace UnityEngine {
 				args[i] = ReadArg(r);
 			}
 			if (isServer && mode == RPCMode.AllBuffered) {
-				buffered.Add(new Buffered { group = group, sender = sender, message = data });
+				buffered.Add((group, sender, data));
 			}
 			if (isServer && mode != RPCMode.Server) {
 				Out(group, data, p.id);
@@ -465,27 +450,12 @@ namespace UnityEngine {
 		// Calls the method on each script of the object that has it with that many parameters.
 		static void Call(GameObject go, string method, object[] args) {
 			foreach (Component c in go.components.ToArray()) {
-				MonoBehaviour b = c as MonoBehaviour;
-				MethodInfo m = b == null ? null : RpcMethod(b.GetType(), method, args.Length);
+				MethodInfo m = c is MonoBehaviour ? Array.Find(c.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance),
+					mi => mi.Name == method && mi.GetParameters().Length == args.Length) : null;
 				if (m != null) {
-					Engine.Run(b, m, args);
+					Engine.Run((MonoBehaviour)c, m, args);
 				}
 			}
-		}
-
-		static MethodInfo RpcMethod(Type type, string name, int count) {
-			MethodInfo m;
-			if (!rpcMethods.TryGetValue((type, name, count), out m)) {
-				for (Type t = type; t != null && m == null; t = t.BaseType) {
-					foreach (MethodInfo mi in t.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly)) {
-						if (mi.Name == name && mi.GetParameters().Length == count) {
-							m = mi;
-						}
-					}
-				}
-				rpcMethods[(type, name, count)] = m;
-			}
-			return m;
 		}
 
 		static void WriteArg(BinaryWriter w, object arg) {
@@ -601,7 +571,7 @@ namespace UnityEngine {
 			Post("register", new Dictionary<string, string> {
 				{ "type", gameType }, { "name", gameName }, { "comment", gameComment }, { "ip", "127.0.0.1" },
 				{ "port", Network.listenPort.ToString() }, { "limit", (Network.maxConnections + 1).ToString() },
-				{ "players", Network.players.ToString() }
+				{ "players", (Network.connections.Length + 1).ToString() }
 			});
 		}
 
