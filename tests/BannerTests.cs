@@ -7,17 +7,18 @@ public class BannerTests {
 	public void BannerShowsAnAdFromTheServerAndOpensIt() {
 		Game.Start();
 		MiraViaManager mira = Game.Script<MiraViaManager>("MiraViaManager");
-		GUITexture smallImage = mira.objects[3].guiTexture;
-		Assert.True(Game.Until(() => ((Texture2D)smallImage.texture).bytes.Length > 0));
 		string[] ads = File.ReadAllLines(Path.Combine(Path.GetDirectoryName(Game.Built("Server")), "ads.txt"));
-		string ad = System.Array.Find(ads, line => GUI.drawn.Exists(c => line.Contains("|" + c.text + "|")));
-		string[] fields = ad.Split('|');
-		Assert.Same(smallImage.texture, mira.objects[1].guiTexture.texture);
-		Color border = mira.objects[2].guiTexture.color;
-		Assert.Equal(int.Parse(fields[4]), (int)System.Math.Round(border.r * 255));
-		Assert.Equal(border, mira.objects[0].guiTexture.color);
-
+		string[] fields = null;
 		Game.Run(2.1f);
+		Assert.True(Game.Until(() => {
+			string ad = System.Array.Find(ads, line => GUI.drawn.Exists(c => line.Contains("|" + c.text + "|")));
+			fields = ad == null ? null : ad.Split('|');
+			return fields != null && (int)System.Math.Round(mira.objects[2].guiTexture.color.g * 255) == int.Parse(fields[5]);
+		}));
+		Assert.True(((Texture2D)mira.objects[3].guiTexture.texture).bytes.Length > 0);
+		Assert.Same(mira.objects[3].guiTexture.texture, mira.objects[1].guiTexture.texture);
+		Assert.Equal(mira.objects[2].guiTexture.color, mira.objects[0].guiTexture.color);
+
 		Game.Click(240, 305);
 		Assert.True(MiraViaManager.showingMiraVia);
 		Assert.Null(Game.Find("Play Online"));

@@ -116,8 +116,10 @@ public static class Game {
 		return GUI.drawn.Find(c => c.text == text);
 	}
 
+	// The click's frame, then one that shows what it did.
 	public static void Click(float x, float y) {
 		GUI.Click(x, y);
+		Engine.Step();
 		Engine.Step();
 	}
 
@@ -137,6 +139,30 @@ public static class Game {
 		return GameObject.Find(name).GetComponent<T>();
 	}
 
+	// The developer's dedicated server hosting the map on the first port, alone at first.
+	public static void Host(string map, int playersDown = 0) {
+		Start(dedicated: true);
+		Run(2.1f);
+		Press("Play Online");
+		Run(1.3f);
+		Press("Host");
+		Run(0.1f);
+		Press(map);
+		for (int i = 0; i < playersDown; i++) {
+			Press("-");
+		}
+		Press("Start");
+		Run(0.1f);
+	}
+
+	// Sends a chat text from this game's open chat.
+	public static void Say(string text) {
+		Click(160, 20);
+		GUI.Type(text);
+		Run(0.02f);
+		Press("Send");
+	}
+
 	public static void Menu() {
 		Start();
 		Run(2.1f);
@@ -148,6 +174,7 @@ public static class Game {
 public class Peer : IDisposable {
 	readonly Process process;
 	readonly List<string> lines = new List<string>();
+	public readonly string prefs;
 
 	public Peer(bool dedicated = false, string prefs = "") {
 		ProcessStartInfo info = new ProcessStartInfo("dotnet", Game.Built("Player") + (dedicated ? " --dedicated" : ""));
@@ -155,7 +182,8 @@ public class Peer : IDisposable {
 		info.RedirectStandardOutput = true;
 		info.Environment["http_proxy"] = "http://" + Game.Server;
 		info.Environment["MASTER_SERVER"] = Game.Server;
-		info.Environment["PLAYERPREFS"] = Game.NewPrefs(prefs);
+		this.prefs = Game.NewPrefs(prefs);
+		info.Environment["PLAYERPREFS"] = this.prefs;
 		process = Process.Start(info);
 		process.OutputDataReceived += (s, e) => {
 			lock (lines) {
@@ -163,6 +191,16 @@ public class Peer : IDisposable {
 			}
 		};
 		process.BeginOutputReadLine();
+	}
+
+	// A player who joins the first game listed.
+	public static Peer Joiner(string name) {
+		Peer peer = new Peer(false, "NAME=" + name + "\n");
+		peer.Send("wait 2.5");
+		peer.Send("press Play Online");
+		peer.Send("wait 2");
+		peer.Send("press Join");
+		return peer;
 	}
 
 	public void Send(string command) {

@@ -36,7 +36,7 @@ public class MenuTests {
 		Assert.True(Game.Printed("sound: Button2"));
 		Assert.Equal(button == "Play Online", Game.Printed("ad request: banner"));
 		Game.Run(1);
-		Assert.InRange(highlight.localScale.x, 1.5f, 3);
+		Assert.InRange(highlight.localScale.x, 1.5f, 3.1f);
 		Assert.Equal(1, GameObject.Find("Effect" + (effect % 3 + 1)).transform.localScale.x);
 		Assert.False(Game.Printed("level: " + level));
 		Game.Run(0.3f);

@@ -148,7 +148,7 @@ public class Chat : MonoBehaviour
 		{
 			windowRect = GUI.Window(0, windowRect, DoMyWindow, "Admin");
 		}
-		GUI.BeginScrollView(new Rect(300f * widthScale, 45f * heightScale, 180f * widthScale, 145f * heightScale), Vector2.zero, new Rect(0f, 0f, 165f * widthScale, (float)windowSize * heightScale));
+		GUI.BeginScrollView(new Rect(300f * widthScale, 45f * heightScale, 180f * widthScale, 235f * heightScale), Vector2.zero, new Rect(0f, 0f, 165f * widthScale, (float)windowSize * heightScale));
 		windowSize = 0;
 		foreach (ChatEntry entry in entries)
 		{
@@ -168,11 +168,11 @@ public class Chat : MonoBehaviour
 			windowSize += 20;
 		}
 		GUI.EndScrollView();
-		inputField = GUI.TextField(new Rect(300f * widthScale, 195f * heightScale, 180f * widthScale, 30f * heightScale), inputField, charLimit);
+		inputField = GUI.TextField(new Rect(60f * widthScale, 0f * heightScale, 200f * widthScale, 40f * heightScale), inputField, charLimit);
 		if (quitMenu)
 		{
-			GUI.Label(new Rect(300f * widthScale, 230f * heightScale, 180f * widthScale, 20f * heightScale), "Leave the game?");
-			if (GUI.Button(new Rect(300f * widthScale, 250f * heightScale, 85f * widthScale, 30f * heightScale), "Yes"))
+			GUI.Label(new Rect(60f * widthScale, 0f * heightScale, 200f * widthScale, 40f * heightScale), "Leave the game?");
+			if (GUI.Button(new Rect(260f * widthScale, 0f * heightScale, 60f * widthScale, 40f * heightScale), "Yes"))
 			{
 				if ((button2 != null))
 				{
@@ -185,13 +185,13 @@ public class Chat : MonoBehaviour
 				}
 				Network.Disconnect();
 			}
-			if (GUI.Button(new Rect(395f * widthScale, 250f * heightScale, 85f * widthScale, 30f * heightScale), "No"))
+			if (GUI.Button(new Rect(320f * widthScale, 0f * heightScale, 60f * widthScale, 40f * heightScale), "No"))
 			{
 				quitMenu = false;
 			}
 			return;
 		}
-		if (GUI.Button(new Rect(395f * widthScale, 230f * heightScale, 85f * widthScale, 40f * heightScale), "Quit"))
+		if (GUI.Button(new Rect(320f * widthScale, 0f * heightScale, 60f * widthScale, 40f * heightScale), "Quit"))
 		{
 			if ((button2 != null))
 			{
@@ -199,7 +199,7 @@ public class Chat : MonoBehaviour
 			}
 			quitMenu = true;
 		}
-		if (GUI.Button(new Rect(300f * widthScale, 230f * heightScale, 85f * widthScale, 40f * heightScale), "Send") && waited)
+		if (GUI.Button(new Rect(260f * widthScale, 0f * heightScale, 60f * widthScale, 40f * heightScale), "Send") && waited)
 		{
 			checkWords();
 			checkDev();

@@ -37,6 +37,7 @@ namespace UnityEngine {
 
 		// Loads a level at once (the Player's first scene, or a test's).
 		public static void LoadLevel(string name) {
+			pendingLevel = null;
 			foreach (GameObject go in objects.ToArray()) {
 				if (!go.kept) {
 					go.Kill();
@@ -97,9 +98,7 @@ namespace UnityEngine {
 			}
 			destroyQueue.Clear();
 			if (pendingLevel != null) {
-				string level = pendingLevel;
-				pendingLevel = null;
-				LoadLevel(level);
+				LoadLevel(pendingLevel);
 			}
 		}
 

@@ -61,6 +61,7 @@ namespace UnityEngine {
 		static Vector2? click, pendingClick;
 		static string typed, pendingTyped;
 		static Rect? focus;
+		static bool windowClick, inWindow;
 		static readonly Stack<Vector2> offsets = new Stack<Vector2>();
 		internal static readonly Stack<Rect> layout = new Stack<Rect>();
 
@@ -79,6 +80,7 @@ namespace UnityEngine {
 			drawing = new List<Control>();
 			click = pendingClick;
 			pendingClick = null;
+			windowClick = click.HasValue && drawn.Exists(c => c.kind == "Window" && c.rect.Contains(click.Value.x, click.Value.y));
 			typed = pendingTyped;
 			pendingTyped = null;
 			offsets.Clear();
@@ -104,9 +106,9 @@ namespace UnityEngine {
 			return rect;
 		}
 
-		// The first control that a click falls in takes it.
+		// The first control that a click falls in takes it; windows lie on top of the rest.
 		internal static bool Hit(Rect rect) {
-			if (click.HasValue && rect.Contains(click.Value.x, click.Value.y)) {
+			if (click.HasValue && windowClick == inWindow && rect.Contains(click.Value.x, click.Value.y)) {
 				click = null;
 				return true;
 			}
@@ -169,7 +171,9 @@ namespace UnityEngine {
 			Rect rect = Draw("Window", clientRect, text, skin.window, false);
 			offsets.Push(new Vector2 { x = rect.x, y = rect.y });
 			layout.Push(new Rect(rect.x + 6, rect.y + 20, 0, 0));
+			inWindow = true;
 			func(id);
+			inWindow = false;
 			layout.Pop();
 			offsets.Pop();
 			return clientRect;
