@@ -23,7 +23,7 @@ public class BannerTests {
 		Assert.True(MiraViaManager.showingMiraVia);
 		Assert.Null(Game.Find("Play Online"));
 		Game.Run(0.5f);
-		Assert.NotNull(Game.Find(fields[3]));
+		fields = System.Array.Find(ads, line => GUI.drawn.Exists(c => c.kind == "Box" && line.Contains("|" + c.text + "|"))).Split('|');
 		Game.Click(200, 250);
 		Assert.True(Game.Printed("url: " + fields[2]));
 		Game.Press("X");

@@ -104,10 +104,10 @@ public static class Game {
 		}
 	}
 
-	public static bool Until(Func<bool> done, float seconds = 10) {
+	public static bool Until(Func<bool> done, float seconds = 10, int msPerFrame = 20) {
 		for (int i = 0; i < seconds / Time.deltaTime && !done(); i++) {
 			Engine.Step();
-			Thread.Sleep(20);
+			Thread.Sleep(msPerFrame);
 		}
 		return done();
 	}
@@ -157,7 +157,7 @@ public static class Game {
 
 	// Sends a chat text from this game's open chat.
 	public static void Say(string text) {
-		Click(160, 20);
+		Click(380, 10);
 		GUI.Type(text);
 		Run(0.02f);
 		Press("Send");
@@ -214,6 +214,17 @@ public class Peer : IDisposable {
 				return lines.Exists(l => l != null && l.Contains(line));
 			}
 		}, seconds);
+	}
+
+	// Asks for the screen until it holds a control with that text.
+	public bool Shows(string text) {
+		for (int i = 0; i < 10; i++) {
+			Send("show");
+			if (Saw("\"" + text + "\"", 1)) {
+				return true;
+			}
+		}
+		return false;
 	}
 
 	public void Dispose() {

@@ -124,7 +124,7 @@ public class Chat : MonoBehaviour
 			return;
 		}
 		GUI.skin = customSkin;
-		if (GUI.Button(new Rect(380f * widthScale, 0f * heightScale, 100f * widthScale, 40f * heightScale), "Chat"))
+		if (GUI.Button(new Rect(440f * widthScale, 0f * heightScale, 40f * widthScale, 40f * heightScale), "Chat"))
 		{
 			if ((button1 != null))
 			{
@@ -148,11 +148,11 @@ public class Chat : MonoBehaviour
 		{
 			windowRect = GUI.Window(0, windowRect, DoMyWindow, "Admin");
 		}
-		GUI.BeginScrollView(new Rect(300f * widthScale, 45f * heightScale, 180f * widthScale, 235f * heightScale), Vector2.zero, new Rect(0f, 0f, 165f * widthScale, (float)windowSize * heightScale));
+		GUI.BeginScrollView(new Rect(320f * widthScale, 45f * heightScale, 160f * widthScale, 235f * heightScale), Vector2.zero, new Rect(0f, 0f, 145f * widthScale, (float)windowSize * heightScale));
 		windowSize = 0;
 		foreach (ChatEntry entry in entries)
 		{
-			Rect rect = new Rect(0f, (float)windowSize * heightScale, 165f * widthScale, 20f * heightScale);
+			Rect rect = new Rect(0f, (float)windowSize * heightScale, 145f * widthScale, 20f * heightScale);
 			if (entry.mineA)
 			{
 				GUI.Label(rect, RuntimeServices.op_Addition(RuntimeServices.op_Addition(entry.sender, ": "), entry.text), style);
@@ -168,11 +168,11 @@ public class Chat : MonoBehaviour
 			windowSize += 20;
 		}
 		GUI.EndScrollView();
-		inputField = GUI.TextField(new Rect(60f * widthScale, 0f * heightScale, 200f * widthScale, 40f * heightScale), inputField, charLimit);
+		inputField = GUI.TextField(new Rect(320f * widthScale, 0f * heightScale, 120f * widthScale, 20f * heightScale), inputField, charLimit);
 		if (quitMenu)
 		{
-			GUI.Label(new Rect(60f * widthScale, 0f * heightScale, 200f * widthScale, 40f * heightScale), "Leave the game?");
-			if (GUI.Button(new Rect(260f * widthScale, 0f * heightScale, 60f * widthScale, 40f * heightScale), "Yes"))
+			GUI.Label(new Rect(320f * widthScale, 0f * heightScale, 120f * widthScale, 20f * heightScale), "Leave the game?");
+			if (GUI.Button(new Rect(320f * widthScale, 20f * heightScale, 60f * widthScale, 20f * heightScale), "Yes"))
 			{
 				if ((button2 != null))
 				{
@@ -185,13 +185,13 @@ public class Chat : MonoBehaviour
 				}
 				Network.Disconnect();
 			}
-			if (GUI.Button(new Rect(320f * widthScale, 0f * heightScale, 60f * widthScale, 40f * heightScale), "No"))
+			if (GUI.Button(new Rect(380f * widthScale, 20f * heightScale, 60f * widthScale, 20f * heightScale), "No"))
 			{
 				quitMenu = false;
 			}
 			return;
 		}
-		if (GUI.Button(new Rect(320f * widthScale, 0f * heightScale, 60f * widthScale, 40f * heightScale), "Quit"))
+		if (GUI.Button(new Rect(380f * widthScale, 20f * heightScale, 60f * widthScale, 20f * heightScale), "Quit"))
 		{
 			if ((button2 != null))
 			{
@@ -199,7 +199,7 @@ public class Chat : MonoBehaviour
 			}
 			quitMenu = true;
 		}
-		if (GUI.Button(new Rect(260f * widthScale, 0f * heightScale, 60f * widthScale, 40f * heightScale), "Send") && waited)
+		if (GUI.Button(new Rect(320f * widthScale, 20f * heightScale, 60f * widthScale, 20f * heightScale), "Send") && waited)
 		{
 			checkWords();
 			checkDev();
