@@ -50,26 +50,10 @@ public static class Scenes {
 			host.networkLevelLoad = prefab;
 			Buttons(2);
 		};
-		Engine.Scenes["Drums"] = () => {
-			Drums drums = Map<Drums>(17);
-			drums.customSkin = skin;
-			drums.sounds = Sounds(17);
-			drums.myGUITexture = GameObject.Find("MyTouch");
-			drums.othersGUITexture = GameObject.Find("OthersTouch");
-		};
-		Engine.Scenes["Keyboard"] = () => {
-			Keyboard keyboard = Map<Keyboard>(25);
-			keyboard.customSkin = skin;
-			keyboard.sounds = Sounds(25);
-			keyboard.myGUITexture = GameObject.Find("MyTouch");
-			keyboard.othersGUITexture = GameObject.Find("OthersTouch");
-		};
+		Engine.Scenes["Drums"] = () => Map<Drums>(17);
+		Engine.Scenes["Keyboard"] = () => Map<Keyboard>(25);
 		Engine.Scenes["Bass Drop"] = () => {
 			BassDrop game = Map<BassDrop>(13);
-			game.customSkin = skin;
-			game.sounds = Sounds(13);
-			game.myGUITexture = GameObject.Find("MyTouch");
-			game.othersGUITexture = GameObject.Find("OthersTouch");
 			game.saveAndLoad = GameObject.Find("SaveAndLoad").GetComponent<SaveAndLoad>();
 			game.object1 = Moving("Catcher", new Vector3(-6, -2, 4.9f), new Vector3(3, 1, 1), true);
 			game.object2 = Moving("Drop", new Vector3(-6, 15, 4.9f), new Vector3(1, 1, 1), false);
@@ -80,10 +64,6 @@ public static class Scenes {
 		};
 		Engine.Scenes["Flappy Riffs"] = () => {
 			FlappyRiffs game = Map<FlappyRiffs>(13);
-			game.customSkin = skin;
-			game.sounds = Sounds(13);
-			game.myGUITexture = GameObject.Find("MyTouch");
-			game.othersGUITexture = GameObject.Find("OthersTouch");
 			game.saveAndLoad = GameObject.Find("SaveAndLoad").GetComponent<SaveAndLoad>();
 			game.object1 = Moving("Guitar", new Vector3(-6, 2, 4.9f), new Vector3(3, 2, 1), true);
 			game.object2 = Moving("Riff", new Vector3(23, 0, 4.9f), new Vector3(1, 1, 1), false);
@@ -150,7 +130,8 @@ public static class Scenes {
 		}
 	}
 
-	// Main Camera with the map's script, Chat, the touch markers and two button sounds.
+	// Main Camera with the map's script, Chat, the touch markers, the sounds and two button
+	// sounds. The four map scripts name their scene fields alike.
 	static T Map<T>(int sounds) where T : MonoBehaviour, new() {
 		GameObject camera = new GameObject("Main Camera");
 		camera.tag = "MainCamera";
@@ -169,7 +150,12 @@ public static class Scenes {
 			marker.AddComponent<guiTextureFontFix>().justHeight = 1;
 		}
 		Buttons(2);
-		return camera.AddComponent<T>();
+		T script = camera.AddComponent<T>();
+		typeof(T).GetField("customSkin").SetValue(script, skin);
+		typeof(T).GetField("sounds").SetValue(script, Sounds(sounds));
+		typeof(T).GetField("myGUITexture").SetValue(script, GameObject.Find("MyTouch"));
+		typeof(T).GetField("othersGUITexture").SetValue(script, GameObject.Find("OthersTouch"));
+		return script;
 	}
 
 	static GameObject[] Sounds(int count) {

@@ -17,7 +17,7 @@ using System.Threading.Tasks;
 namespace UnityEngine {
 	public enum NetworkPeerType { Disconnected, Server, Client, Connecting }
 
-	public enum RPCMode { Server, Others, All, AllBuffered }
+	public enum RPCMode { Others, All, AllBuffered }
 
 	public enum NetworkConnectionError {
 		NoError, ConnectionFailed, TooManyConnectedPlayers, AlreadyConnectedToServer, AlreadyConnectedToAnotherServer,
@@ -305,10 +305,8 @@ namespace UnityEngine {
 			if (isServer && mode == RPCMode.AllBuffered) {
 				buffered.Add((view.group, myId, message));
 			}
-			if (!(isServer && mode == RPCMode.Server)) {
-				Out(view.group, message, -1);
-			}
-			if (mode == RPCMode.All || mode == RPCMode.AllBuffered || (isServer && mode == RPCMode.Server)) {
+			Out(view.group, message, -1);
+			if (mode == RPCMode.All || mode == RPCMode.AllBuffered) {
 				Call(view.gameObject, method, args);
 			}
 		}
@@ -435,7 +433,7 @@ namespace UnityEngine {
 			if (isServer && mode == RPCMode.AllBuffered) {
 				buffered.Add((group, sender, data));
 			}
-			if (isServer && mode != RPCMode.Server) {
+			if (isServer) {
 				Out(group, data, p.id);
 			}
 			Engine.Print("network: rpc " + method + " from " + sender);
