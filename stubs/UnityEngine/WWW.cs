@@ -1,7 +1,9 @@
 // Stand-in for the Unity engine's WWW and WWWForm (Unity is not on these machines): a GET, or a
-// POST of the form's fields, through the framework's HttpClient, which honours http_proxy.
+// POST of the form's fields, through the framework's HttpClient, which honours http_proxy
+// (unset: the stand-in server on 127.0.0.1:23467).
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 
@@ -32,7 +34,12 @@ namespace UnityEngine {
 
 		async Task Fetch(string url, WWWForm form) {
 			try {
-				using (HttpClient client = new HttpClient()) {
+				HttpClientHandler handler = new HttpClientHandler();
+				if (HttpClient.DefaultProxy.IsBypassed(new Uri(url))) {
+					// Without http_proxy the game's addresses still go to the stand-in server here.
+					handler.Proxy = new WebProxy("http://127.0.0.1:23467");
+				}
+				using (HttpClient client = new HttpClient(handler)) {
 					client.Timeout = TimeSpan.FromSeconds(10);
 					HttpResponseMessage response = form == null
 						? await client.GetAsync(url)
