@@ -232,7 +232,7 @@ namespace UnityEngine {
 			List<Collider> colliders = new List<Collider>();
 			foreach (GameObject go in objects) {
 				Collider c = go.active ? (Collider)go.GetComponent(typeof(Collider)) : null;
-				if (c != null && c.enabled) {
+				if (c != null) {
 					colliders.Add(c);
 				}
 			}

@@ -78,7 +78,7 @@ namespace UnityEngine {
 		static readonly HashSet<int> disabledGroups = new HashSet<int>();
 		static NetworkPeerType type;
 		static TcpListener listener;
-		static int session, myId, nextId = 1, levelPrefix;
+		static int session, myId, nextId = 1;
 		internal static int maxConnections, listenPort;
 		static string serverAddress;
 		static long nextPing;
@@ -216,8 +216,8 @@ namespace UnityEngine {
 			}
 		}
 
+		// Nothing to do: no message here carries a level prefix.
 		public static void SetLevelPrefix(int prefix) {
-			levelPrefix = prefix;
 		}
 
 		// Nothing to do: this game makes no network objects (it never calls Network.Instantiate).
@@ -285,7 +285,6 @@ namespace UnityEngine {
 			type = NetworkPeerType.Disconnected;
 			myId = 0;
 			nextId = 1;
-			levelPrefix = 0;
 			isMessageQueueRunning = true;
 		}
 

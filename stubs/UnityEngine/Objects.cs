@@ -257,7 +257,6 @@ namespace UnityEngine {
 
 	// A box of the given size around the transform's position.
 	public class Collider : Component {
-		public bool enabled = true;
 		public bool isTrigger;
 		public Vector3 size = new Vector3(1, 1, 1);
 
