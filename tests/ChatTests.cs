@@ -14,9 +14,11 @@ public class ChatTests {
 	public void ChatCarriesMessagesAndTheDevelopersCommands() {
 		Game.Host("Drums");
 		using (Peer b = Peer.Joiner("b"))
-		using (Peer c = Peer.Joiner("c")) {
+		using (Peer c = Peer.Joiner("c"))
+		using (Peer d = Peer.Joiner("d")) {
 			Assert.True(b.Saw("level: Drums"));
 			Assert.True(c.Saw("level: Drums"));
+			Assert.True(d.Saw("level: Drums"));
 			Open(b);
 			b.Send("type Hello");
 			b.Send("wait 0.1");
@@ -29,6 +31,15 @@ public class ChatTests {
 			Game.Say("/waitcam 1");
 			Assert.Equal(1f, Game.Script<Drums>("Main Camera").waitTimeTouch);
 			Assert.True(c.Saw("log: remotely changed touch time"));
+			Game.Say("/adInt");
+			Assert.True(b.Saw("ad request: interstitial"));
+			Game.Say("/adBanner");
+			Assert.True(b.Saw("ad request: banner"));
+			Game.Say("/fullban d");
+			Assert.True(d.Saw("level: Join"));
+			Assert.True(d.Shows("You are fully banned"));
+			d.Send("quit");
+			Assert.True(Game.Until(() => File.ReadAllText(d.prefs).Contains("FULLBAN=1")));
 			Game.Say("/kick c");
 			Assert.True(c.Saw("level: Join"));
 			Assert.True(Game.Until(() => Game.Find("System: Kicked c") != null));

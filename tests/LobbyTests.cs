@@ -1,3 +1,4 @@
+using System;
 using System.Net.Http;
 using UnityEngine;
 using Xunit;
@@ -84,7 +85,7 @@ public class LobbyTests {
 		Assert.True(Game.Printed("level: Drums"));
 		Assert.True(Network.isServer);
 		string list = null;
-		Assert.True(Game.Until(() => (list = new HttpClient().GetStringAsync("http://" + Game.Server + "/master/list?type=Twitchy%20Played").Result).Contains("|25007|")));
+		Assert.True(Game.Until(() => (list = new HttpClient().GetStringAsync("http://" + Game.Server + "/master/list?type=" + Uri.EscapeDataString(staticV.gameName)).Result).Contains("|25007|")));
 		Assert.Contains("127.0.0.1|25007|Developer|Drums|1|45", list);
 	}
 

@@ -60,16 +60,6 @@ public class MenuTests {
 	}
 
 	[Fact]
-	public void AdRequestsReachTheAdService() {
-		Game.Menu();
-		iAdLogin ads = Game.Script<iAdLogin>("iAdLoginManager");
-		ads.createBanner();
-		Assert.True(Game.Printed("ad request: banner"));
-		ads.createInt();
-		Assert.True(Game.Printed("ad request: interstitial"));
-	}
-
-	[Fact]
 	public void SavedValuesComeBackInTheNextRunClamped() {
 		Game.Start("NAME=\nREP=-5\nTIMEPLAYED=1000000000\nBASSDROP=1234567\nFLAPPYRIFFS=-3\nFULLBAN=7\n", false);
 		Assert.Equal("anonymous", staticV.name);

@@ -201,7 +201,10 @@ public class Chat : MonoBehaviour
 		}
 		if (GUI.Button(new Rect(320f * widthScale, 20f * heightScale, 60f * widthScale, 20f * heightScale), "Send") && waited)
 		{
-			checkWords();
+			if (!staticV.DediServer)
+			{
+				checkWords();
+			}
 			checkDev();
 			if ((inputField != string.Empty) && (inputField != previousInput))
 			{

@@ -56,6 +56,7 @@ public static class Program {
 					Show();
 					break;
 				case "quit":
+					PlayerPrefs.Save();
 					return;
 				}
 			}
