@@ -4,7 +4,9 @@ using UnityEngine;
 using Xunit;
 
 public class ChatTests {
+	// The frame that prints the level still draws the old screen, so the press waits a frame.
 	static void Open(Peer peer) {
+		peer.Send("wait 0.1");
 		peer.Send("press Chat");
 		peer.Send("wait 0.1");
 		peer.Send("click 380 10");
