@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 public class ChatTests {
-	// The frame that prints the level still draws the old screen, so the press waits a frame.
+	// The frame that prints the level still draws the old screen, so the joiner waits before it presses.
 	static void Open(Peer peer) {
 		peer.Send("wait 0.1");
 		peer.Send("press Chat");
