@@ -27,6 +27,11 @@ public class BannerTests {
 		Game.Click(200, 250);
 		Assert.True(Game.Printed("url: " + fields[2]));
 		Game.Press("X");
+		Game.Run(0.1f);
+		Game.Click(240, 305);
+		Game.Run(0.6f);
+		Assert.Equal(.35f, mira.adMove.transform.position.y);
+		Game.Press("X");
 		Game.Run(0.5f);
 		Assert.False(MiraViaManager.showingMiraVia);
 		Assert.NotNull(Game.Find("Play Online"));

@@ -207,11 +207,11 @@ public class Peer : IDisposable {
 		process.StandardInput.WriteLine(command);
 	}
 
-	// Keeps the game here running until the other player has printed the line.
-	public bool Saw(string line, float seconds = 15) {
+	// Keeps the game here running until the other player has printed the line (that ends so).
+	public bool Saw(string line, float seconds = 15, string end = "") {
 		return Game.Until(() => {
 			lock (lines) {
-				return lines.Exists(l => l != null && l.Contains(line));
+				return lines.Exists(l => l != null && l.Contains(line) && l.EndsWith(end));
 			}
 		}, seconds);
 	}

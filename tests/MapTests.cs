@@ -40,11 +40,17 @@ public class MapTests {
 			b.Send("show");
 			Assert.True(b.Saw("Object Catcher (0.5, -2, 4.9)"));
 			Assert.True(Game.Until(() => drop.position.y > 14, 15, 2));
+			Assert.True(Game.Until(() => drop.renderer.enabled, 5, 2));
 			catcher.position = new Vector3(drop.position.x, catcher.position.y, catcher.position.z);
 			Assert.True(Game.Until(() => game.score > 0, 10, 2));
 			catcher.position = new Vector3(1, catcher.position.y, catcher.position.z);
 			Assert.Contains(Game.Output, line => line.StartsWith("sound: Sound ") && line != "sound: Sound 1");
 			Assert.True(b.Shows("Catches: " + game.score));
+			for (int i = 0; i < 40; i++) {
+				b.Send("show");
+				b.Send("wait 0.2");
+			}
+			Assert.True(b.Saw("Object Drop ", 15, " shown"));
 			Assert.True(Game.Until(() => game.lives == 2, 15, 2));
 			Assert.True(Game.Until(() => game.scoreHighest > 0, 60, 2));
 			Assert.Equal(0, game.score);

@@ -85,11 +85,11 @@ public class BassDrop : MonoBehaviour {
                 networkView.RPC("setStats3", RPCMode.Others, lives);     
         	}
 
-			if (object2.transform.position.y <= 13 && object2.transform.position.y >= 14){
+			if (object2.transform.position.y <= 13 && object2.transform.position.y >= -11){
 				object2.renderer.enabled = true;
 
 			}					
-			if (object2.transform.position.y >= -11){
+			if (object2.transform.position.y >= 14){
 				object2.renderer.enabled = false;
 
 				// Speed tiers apply only to the next spawn, because fallSpeed is drawn in spawn
@@ -114,7 +114,7 @@ public class BassDrop : MonoBehaviour {
 	
 		}else{
 			if (object2.transform.position.y < 14) {
-				if (object2.transform.position.y <= 10 && object2.transform.position.y >= 14){
+				if (object2.transform.position.y <= 10 && object2.transform.position.y >= -11){
 					object2.renderer.enabled = true;
 					return;
 				}					
@@ -175,10 +175,10 @@ public class BassDrop : MonoBehaviour {
 
 	[RPC]
 	public virtual void setStats3(int Lives) {
+		// Only a change is a miss: spawn also sends the lives after each catch, and before the
+		// miss's own update.
+		if (Lives != lives) sounds[1].audio.Play();
 		lives = Lives;
-		// Every lives update plays the miss sound, including the one sent from spawn after each
-		// catch.
-		sounds[1].audio.Play();
 	}	
 	
 	public virtual void OnGUI () {

@@ -384,7 +384,7 @@ public class Chat : MonoBehaviour
 	}
 
 	[RPC]
-	public virtual void ApplyGlobalChatText(string str, int mine)
+	public virtual void ApplyGlobalChatText(string str, int mine, NetworkMessageInfo info = default(NetworkMessageInfo))
 	{
 		ChatEntry entry = new ChatEntry();
 		entry.text = str;
@@ -406,7 +406,8 @@ public class Chat : MonoBehaviour
 			entry.mine = false;
 			entry.mineA = false;
 		}
-		else if (mine == 3)
+		// Only the server (player 0) gives the developer's commands.
+		else if ((mine == 3) && (!str.Contains("Developer: ") || (info.sender.ToString() == "0")))
 		{
 			if (str.Contains("Developer: /kick "))
 			{

@@ -167,7 +167,7 @@ public class Keyboard : MonoBehaviour
 				numbers = 23;
 				StartCoroutine(playSound(numbers));
 			}
-			if(GUI.Button(new Rect(30*widthScale, 150*heightScale, 
+			if(GUI.Button(new Rect(70*widthScale, 150*heightScale, 
 			                       25*widthScale, 80*heightScale), "", "keyBlack") && waited)
 			{
 				numbers = 15;
@@ -179,7 +179,7 @@ public class Keyboard : MonoBehaviour
 				numbers = 17;
 				StartCoroutine(playSound(numbers));
 			}
-			if(GUI.Button(new Rect(160*widthScale, 150*heightScale, 
+			if(GUI.Button(new Rect(200*widthScale, 150*heightScale, 
 			                       25*widthScale, 80*heightScale), "", "keyBlack") && waited)
 			{
 				numbers = 20;

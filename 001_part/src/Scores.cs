@@ -64,6 +64,11 @@ public class Scores : MonoBehaviour
         }
         yield return myExtIPWWW;
         string myExtIP = myExtIPWWW.text;
+        // A failed check, or a reply without an address between ":" and "<", keeps the address.
+        if (!string.IsNullOrEmpty(myExtIPWWW.error) || myExtIP.IndexOf(":") < 0 || myExtIP.LastIndexOf("<") < myExtIP.IndexOf(":") + 2)
+        {
+            yield break;
+        }
         myExtIP = myExtIP.Substring(myExtIP.IndexOf(":") + 2);
         myExtIP = myExtIP.Substring(0, myExtIP.IndexOf("<"));
         ipaddress = myExtIP;

@@ -153,8 +153,11 @@ public class MiraViaManager : MonoBehaviour {
 
 	new public IEnumerator downloadImage ()
 	{
+		int adNumber = AdNumber;
 		WWW www = new WWW(ArrayImageurl[AdNumber]);
 		yield return www;
+		// A scene that loaded meanwhile may have picked another ad; this image is for adNumber.
+		AdNumber = adNumber;
 		if (www.error != null) {
 		string currentStatus = www.error;
 		Debug.Log(currentStatus + " errooorr");
@@ -188,6 +191,8 @@ public class MiraViaManager : MonoBehaviour {
 		form.AddField("adNumber", AdNumber);
 		WWW www = new WWW("http://promo.example/MiraVia/MiraVia.php", form);
 		yield return www;
+		// A scene that loaded meanwhile may have picked another ad; this reply is for randNo.
+		AdNumber = randNo;
 		if (!string.IsNullOrEmpty(www.error)) {
 		setOffline();
 		}
@@ -256,6 +261,10 @@ public class MiraViaManager : MonoBehaviour {
 		showAd = true;
 		// The small banner image is hidden while the banner slides up. bannerDown shows it again.
 		objects[3].SetActive(false);
+		// A close may still be sliding the banner down; that stops, and the panel waits for the
+		// slide up again.
+		CancelInvoke("bannerDown");
+		adEvent = 0;
 		InvokeRepeating("bannerUp", .04f, .04f);
 		}
 		}

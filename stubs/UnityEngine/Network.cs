@@ -40,6 +40,10 @@ namespace UnityEngine {
 		}
 	}
 
+	public struct NetworkMessageInfo {
+		public NetworkPlayer sender;
+	}
+
 	public class HostData {
 		public string[] ip;
 		public int port;
@@ -306,7 +310,7 @@ namespace UnityEngine {
 			}
 			Out(view.group, message, -1);
 			if (mode == RPCMode.All || mode == RPCMode.AllBuffered) {
-				Call(view.gameObject, method, args);
+				Call(view.gameObject, method, args, myId);
 			}
 		}
 
@@ -422,6 +426,11 @@ namespace UnityEngine {
 				return;
 			}
 			int sender = r.ReadInt32();
+			if (isServer) {
+				// The sender is the connection it came on, whatever the message says.
+				sender = p.id;
+				BitConverter.GetBytes(sender).CopyTo(data, 1);
+			}
 			RPCMode mode = (RPCMode)r.ReadByte();
 			int group = r.ReadInt32();
 			string name = r.ReadString(), method = r.ReadString();
@@ -438,19 +447,21 @@ namespace UnityEngine {
 			Engine.Print("network: rpc " + method + " from " + sender);
 			GameObject go = GameObject.Find(name);
 			if (go) {
-				Call(go, method, args);
+				Call(go, method, args, sender);
 			} else {
 				Engine.Print("network: no object " + name + " for rpc " + method);
 			}
 		}
 
-		// Calls the method on each script of the object that has it with that many parameters.
-		static void Call(GameObject go, string method, object[] args) {
+		// Calls the method on each script of the object that has it with that many parameters, or
+		// with one more that takes the NetworkMessageInfo.
+		static void Call(GameObject go, string method, object[] args, int sender) {
+			object[] withInfo = new List<object>(args) { new NetworkMessageInfo { sender = new NetworkPlayer { id = sender } } }.ToArray();
 			foreach (Component c in go.components.ToArray()) {
 				MethodInfo m = c is MonoBehaviour ? Array.Find(c.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance),
-					mi => mi.Name == method && mi.GetParameters().Length == args.Length) : null;
+					mi => mi.Name == method && (mi.GetParameters().Length == args.Length || mi.GetParameters().Length == withInfo.Length && mi.GetParameters()[args.Length].ParameterType == typeof(NetworkMessageInfo))) : null;
 				if (m != null) {
-					Engine.Run((MonoBehaviour)c, m, args);
+					Engine.Run((MonoBehaviour)c, m, m.GetParameters().Length == args.Length ? args : withInfo);
 				}
 			}
 		}
