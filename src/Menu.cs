@@ -55,7 +55,7 @@ public class Menu : MonoBehaviour
 				
 				_event = 1;
 				InvokeRepeating("activateEffect", 0.02f, 0.02f);
-				StartCoroutine(loadlLevel());
+				StartCoroutine(loadLevel());
 			}
 			if(GUI.Button(new Rect(165*widthScale, 100*heightScale, 
 			                       150*widthScale, 60*heightScale), 
@@ -65,7 +65,7 @@ public class Menu : MonoBehaviour
 				
 				_event = 2; 
 				InvokeRepeating("activateEffect", 0.02f, 0.02f);
-				StartCoroutine(loadlLevel());
+				StartCoroutine(loadLevel());
 			}
 			if(GUI.Button(new Rect(165*widthScale, 170*heightScale, 
 			                       150*widthScale, 60*heightScale), 
@@ -77,7 +77,7 @@ public class Menu : MonoBehaviour
 				// Scores steps every 0.04 s instead of 0.02 s, so its highlight grows half as
 				// fast.
 				InvokeRepeating("activateEffect", 0.04f, 0.04f);
-				StartCoroutine(loadlLevel());
+				StartCoroutine(loadLevel());
 			}
 		}
 	}
@@ -85,7 +85,7 @@ public class Menu : MonoBehaviour
 	/// <summary>
 	/// Waits 1.2 s so the highlight animation can play before the scene changes.
 	/// </summary>
-	public IEnumerator loadlLevel()
+	public IEnumerator loadLevel()
 	{
 		yield return new WaitForSeconds(1.2f);
 		if(_event == 1)
