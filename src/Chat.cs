@@ -1,8 +1,5 @@
 using System;
-using System.Runtime.CompilerServices;
-using Boo.Lang.Runtime;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class Chat : MonoBehaviour
@@ -56,8 +53,8 @@ public class Chat : MonoBehaviour
 
 	public Chat()
 	{
-		widthScale = (float)Screen.width / 480f;
-		heightScale = (float)Screen.height / 320f;
+		widthScale = Screen.width / 480f;
+		heightScale = Screen.height / 320f;
 		previousInput = string.Empty;
 		inputField = string.Empty;
 		entries = new System.Collections.ArrayList();
@@ -81,17 +78,17 @@ public class Chat : MonoBehaviour
 		customSkin.customStyles[13].fontSize = (int)(14f * heightScale);
 		button1 = GameObject.Find("Button1");
 		button2 = GameObject.Find("Button2");
-		saveAndLoad = (SaveAndLoad)(object)GameObject.Find("SaveAndLoad").GetComponent(typeof(SaveAndLoad));
-		IAdLogin = (iAdLogin)(object)GameObject.Find("iAdLoginManager").GetComponent(typeof(iAdLogin));
+		saveAndLoad = (SaveAndLoad)GameObject.Find("SaveAndLoad").GetComponent(typeof(SaveAndLoad));
+		IAdLogin = (iAdLogin)GameObject.Find("iAdLoginManager").GetComponent(typeof(iAdLogin));
 		timer = staticV.timePlayed;
 		if (staticV.DediServer)
 		{
 			inputField = "Developer";
 			staticV.name = "Developer";
 			charLimit = 40;
-			networkLL = (NetworkLevelLoad)(object)GameObject.Find("NetworkLevelLoad(Clone)").GetComponent(typeof(NetworkLevelLoad));
+			networkLL = (NetworkLevelLoad)GameObject.Find("NetworkLevelLoad(Clone)").GetComponent(typeof(NetworkLevelLoad));
 		}
-		else if (((string)staticV.name == "  ") || ((string)staticV.name == " ") || ((string)staticV.name == "  "))
+		else if (staticV.name == "  " || staticV.name == " " || staticV.name == "  ")
 		{
 			staticV.name = "anonymous";
 			inputField = "anonymous";
@@ -105,7 +102,7 @@ public class Chat : MonoBehaviour
 
 	public virtual void FixedUpdate() //Unity calls this
 	{
-		if ((double)timer < 999999999999.0)
+		if (timer < 999999999999.0)
 		{
 			timer += Time.deltaTime;
 			staticV.timePlayed = (int)timer;
@@ -126,7 +123,7 @@ public class Chat : MonoBehaviour
 		GUI.skin = customSkin;
 		if (GUI.Button(new Rect(440f * widthScale, 0f * heightScale, 40f * widthScale, 40f * heightScale), "Chat"))
 		{
-			if ((button1 != null))
+			if (button1 != null)
 			{
 				button1.audio.Play();
 			}
@@ -148,14 +145,14 @@ public class Chat : MonoBehaviour
 		{
 			windowRect = GUI.Window(0, windowRect, DoMyWindow, "Admin");
 		}
-		GUI.BeginScrollView(new Rect(320f * widthScale, 45f * heightScale, 160f * widthScale, 235f * heightScale), Vector2.zero, new Rect(0f, 0f, 145f * widthScale, (float)windowSize * heightScale));
+		GUI.BeginScrollView(new Rect(320f * widthScale, 45f * heightScale, 160f * widthScale, 235f * heightScale), Vector2.zero, new Rect(0f, 0f, 145f * widthScale, windowSize * heightScale));
 		windowSize = 0;
 		foreach (ChatEntry entry in entries)
 		{
-			Rect rect = new Rect(0f, (float)windowSize * heightScale, 145f * widthScale, 20f * heightScale);
+			Rect rect = new Rect(0f, windowSize * heightScale, 145f * widthScale, 20f * heightScale);
 			if (entry.mineA)
 			{
-				GUI.Label(rect, RuntimeServices.op_Addition(RuntimeServices.op_Addition(entry.sender, ": "), entry.text), style);
+				GUI.Label(rect, entry.sender + ": " + entry.text, style);
 			}
 			else if (!entry.mine)
 			{
@@ -174,12 +171,12 @@ public class Chat : MonoBehaviour
 			GUI.Label(new Rect(320f * widthScale, 0f * heightScale, 120f * widthScale, 20f * heightScale), "Leave the game?");
 			if (GUI.Button(new Rect(320f * widthScale, 20f * heightScale, 60f * widthScale, 20f * heightScale), "Yes"))
 			{
-				if ((button2 != null))
+				if (button2 != null)
 				{
 					button2.audio.Play();
 				}
 				quitMenu = false;
-				if ((saveAndLoad != null))
+				if (saveAndLoad != null)
 				{
 					saveAndLoad.saveGame();
 				}
@@ -193,7 +190,7 @@ public class Chat : MonoBehaviour
 		}
 		if (GUI.Button(new Rect(380f * widthScale, 20f * heightScale, 60f * widthScale, 20f * heightScale), "Quit"))
 		{
-			if ((button2 != null))
+			if (button2 != null)
 			{
 				button2.audio.Play();
 			}
@@ -208,7 +205,7 @@ public class Chat : MonoBehaviour
 			checkDev();
 			if ((inputField != string.Empty) && (inputField != previousInput))
 			{
-				if ((button1 != null))
+				if (button1 != null)
 				{
 					button1.audio.Play();
 				}
@@ -221,24 +218,16 @@ public class Chat : MonoBehaviour
 						{
 							repTimeout = waitTimeRep;
 						}
-						networkView.RPC("ApplyGlobalChatText", RPCMode.All, new object[2]
-						{
-							staticV.DediServer ? RuntimeServices.op_Addition("Developer: ", inputField) : inputField,
-							3
-						});
+						networkView.RPC("ApplyGlobalChatText", RPCMode.All, staticV.DediServer ? "Developer: " + inputField : inputField, 3);
 					}
 				}
 				else
 				{
-					networkView.RPC("ApplyGlobalChatText", RPCMode.Others, new object[2]
-					{
-						RuntimeServices.op_Addition(RuntimeServices.op_Addition(staticV.name, ": "), inputField),
-						0
-					});
-					ApplyGlobalChatText(RuntimeServices.op_Addition(RuntimeServices.op_Addition(staticV.name, ": "), inputField), 1);
+					networkView.RPC("ApplyGlobalChatText", RPCMode.Others, staticV.name + ": " + inputField, 0);
+					ApplyGlobalChatText(staticV.name + ": " + inputField, 1);
 				}
 				inputField = string.Empty;
-				((MonoBehaviour)this).StartCoroutine(pleaseWait());
+				StartCoroutine(pleaseWait());
 			}
 		}
 	}
@@ -251,40 +240,40 @@ public class Chat : MonoBehaviour
 
 	public virtual void DoMyWindow(int windowID)
 	{
-		GUILayout.BeginVertical(new GUILayoutOption[0]);
-		GUILayout.BeginHorizontal(new GUILayoutOption[0]);
-		if (GUILayout.Button("Drums", (GUIStyle)"button1", new GUILayoutOption[0]))
+		GUILayout.BeginVertical();
+		GUILayout.BeginHorizontal();
+		if (GUILayout.Button("Drums", "button1"))
 		{
 			staticV.MapType = "Drums";
-			Debug.Log((object)"restarting map");
-			if ((networkLL != null))
+			Debug.Log("restarting map");
+			if (networkLL != null)
 			{
 				networkLL.LevelLoad();
 			}
 		}
-		if (GUILayout.Button("Keyboard", (GUIStyle)"button1", new GUILayoutOption[0]))
+		if (GUILayout.Button("Keyboard", "button1"))
 		{
 			staticV.MapType = "Keyboard";
-			Debug.Log((object)"keyboard map");
-			if ((networkLL != null))
+			Debug.Log("keyboard map");
+			if (networkLL != null)
 			{
 				networkLL.LevelLoad();
 			}
 		}
-		if (GUILayout.Button("Bass", (GUIStyle)"button1", new GUILayoutOption[0]))
+		if (GUILayout.Button("Bass", "button1"))
 		{
 			staticV.MapType = "Bass Drop";
-			Debug.Log((object)"bass drop map");
-			if ((networkLL != null))
+			Debug.Log("bass drop map");
+			if (networkLL != null)
 			{
 				networkLL.LevelLoad();
 			}
 		}
-		if (GUILayout.Button("Riffs", (GUIStyle)"button1", new GUILayoutOption[0]))
+		if (GUILayout.Button("Riffs", "button1"))
 		{
 			staticV.MapType = "Flappy Riffs";
-			Debug.Log((object)"flappy riffs map");
-			if ((networkLL != null))
+			Debug.Log("flappy riffs map");
+			if (networkLL != null)
 			{
 				networkLL.LevelLoad();
 			}
@@ -292,9 +281,9 @@ public class Chat : MonoBehaviour
 		GUILayout.EndHorizontal();
 		for (int i = 0; i < Network.connections.Length; i++)
 		{
-			if (GUILayout.Button(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Kick P", (object)Network.connections[i]), ": Ping- "), (object)Network.GetAveragePing(Network.connections[i])), " ms"), (GUIStyle)"button1", new GUILayoutOption[0]))
+			if (GUILayout.Button("Kick P" + Network.connections[i] + ": Ping- " + Network.GetAveragePing(Network.connections[i]) + " ms", "button1"))
 			{
-				Debug.Log((object)RuntimeServices.op_Addition("kicking: ", Network.connections[i].ipAddress));
+				Debug.Log("kicking: " + Network.connections[i].ipAddress);
 				Network.CloseConnection(Network.connections[i], true);
 			}
 		}
@@ -411,48 +400,36 @@ public class Chat : MonoBehaviour
 		{
 			if (str.Contains("Developer: /kick "))
 			{
-				Debug.Log((object)"killing *&^%£$£%");
+				Debug.Log("killing *&^%£$£%");
 				str = str.Replace("Developer: /kick ", string.Empty);
-				Debug.Log((object)str);
-				if ((str == staticV.name))
+				Debug.Log(str);
+				if (str == staticV.name)
 				{
-					Debug.Log((object)RuntimeServices.op_Addition(staticV.name, (object)" detected to be kicked"));
-					networkView.RPC("ApplyGlobalChatText", RPCMode.All, new object[2]
-					{
-						RuntimeServices.op_Addition("Kicked ", str),
-						2
-					});
+					Debug.Log(staticV.name + " detected to be kicked");
+					networkView.RPC("ApplyGlobalChatText", RPCMode.All, "Kicked " + str, 2);
 					Network.Disconnect(200);
 				}
 			}
 			else if (str.Contains("Developer: /ban "))
 			{
 				str = str.Replace("Developer: /ban ", string.Empty);
-				if ((str == staticV.name))
+				if (str == staticV.name)
 				{
-					Debug.Log((object)RuntimeServices.op_Addition(staticV.name, (object)" detected to be tempbanned"));
+					Debug.Log(staticV.name + " detected to be tempbanned");
 					staticV.tempBan = true;
-					networkView.RPC("ApplyGlobalChatText", RPCMode.All, new object[2]
-					{
-						RuntimeServices.op_Addition("Temp banned ", str),
-						2
-					});
+					networkView.RPC("ApplyGlobalChatText", RPCMode.All, "Temp banned " + str, 2);
 					Network.Disconnect(200);
 				}
 			}
 			else if (str.Contains("Developer: /fullban "))
 			{
 				str = str.Replace("Developer: /fullban ", string.Empty);
-				if ((str == staticV.name))
+				if (str == staticV.name)
 				{
-					Debug.Log((object)"detected, perm ban");
+					Debug.Log("detected, perm ban");
 					staticV.fullBan = 1;
 					PlayerPrefs.SetInt("FULLBAN", staticV.fullBan);
-					networkView.RPC("ApplyGlobalChatText", RPCMode.All, new object[2]
-					{
-						RuntimeServices.op_Addition("Fully banned ", str),
-						2
-					});
+					networkView.RPC("ApplyGlobalChatText", RPCMode.All, "Fully banned " + str, 2);
 					Network.Disconnect(200);
 				}
 			}
@@ -460,37 +437,33 @@ public class Chat : MonoBehaviour
 			{
 				str = str.Replace("Developer: /wait ", string.Empty);
 				temp = 99f;
-				if (((float.TryParse(str, out temp) && (temp >= 0.1f)) && (temp <= 99f)))
+				if (float.TryParse(str, out temp) && temp >= 0.1f && temp <= 99f)
 				{
-					Debug.Log((object)RuntimeServices.op_Addition("setting time", (object)temp));
+					Debug.Log("setting time" + temp);
 					waitTimeChat = temp;
-					ApplyGlobalChatText(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Chat wait time ", (object)waitTimeChat), "s"), 2);
+					ApplyGlobalChatText("Chat wait time " + waitTimeChat + "s", 2);
 				}
 			}
 			else if (str.Contains("Developer: /waitcam "))
 			{
 				str = str.Replace("Developer: /waitcam ", string.Empty);
 				temp = 99f;
-				if (((float.TryParse(str, out temp) && (temp >= 0.1f)) && (temp <= 99f)))
+				if (float.TryParse(str, out temp) && temp >= 0.1f && temp <= 99f)
 				{
-					Debug.Log((object)RuntimeServices.op_Addition("setting time Cam", (object)temp));
-					Camera.main.SendMessage("WaitTimeTouch", (object)temp);
-					ApplyGlobalChatText(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Touch wait time ", (object)temp), "s"), 2);
+					Debug.Log("setting time Cam" + temp);
+					Camera.main.SendMessage("WaitTimeTouch", temp);
+					ApplyGlobalChatText("Touch wait time " + temp + "s", 2);
 				}
 			}
 			else if (str.Contains("/rep "))
 			{
-				Debug.Log((object)RuntimeServices.op_Addition("detected, rep ", str));
+				Debug.Log("detected, rep " + str);
 				str = str.Replace("/rep ", string.Empty);
-				if ((str == staticV.name))
+				if (str == staticV.name)
 				{
-					Debug.Log((object)"detected, sending rep");
-					networkView.RPC("ApplyGlobalChatText", RPCMode.All, new object[2]
-					{
-						RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(staticV.name, " has "), (object)staticV.rep), " Rep"),
-						2
-					});
-					if ((saveAndLoad != null))
+					Debug.Log("detected, sending rep");
+					networkView.RPC("ApplyGlobalChatText", RPCMode.All, staticV.name + " has " + staticV.rep + " Rep", 2);
+					if (saveAndLoad != null)
 					{
 						saveAndLoad.saveGame();
 					}
@@ -498,53 +471,45 @@ public class Chat : MonoBehaviour
 			}
 			else if (str.Contains("/time "))
 			{
-				Debug.Log((object)RuntimeServices.op_Addition("detected, time ", str));
+				Debug.Log("detected, time " + str);
 				str = str.Replace("/time ", string.Empty);
-				if ((str == staticV.name))
+				if (str == staticV.name)
 				{
-					Debug.Log((object)"detected, sending time");
-					networkView.RPC("ApplyGlobalChatText", RPCMode.All, new object[2]
-					{
-						RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(staticV.name, " has "), (object)staticV.timePlayed), " total time"),
-						2
-					});
+					Debug.Log("detected, sending time");
+					networkView.RPC("ApplyGlobalChatText", RPCMode.All, staticV.name + " has " + staticV.timePlayed + " total time", 2);
 				}
 			}
 			else if (str.Contains("/adInt"))
 			{
-				Debug.Log((object)RuntimeServices.op_Addition("detected ad Int ", str));
-				if ((IAdLogin != null))
+				Debug.Log("detected ad Int " + str);
+				if (IAdLogin != null)
 				{
 					IAdLogin.createInt();
 				}
 			}
 			else if (str.Contains("/adBanner"))
 			{
-				Debug.Log((object)RuntimeServices.op_Addition("detected ad Banner ", str));
-				if ((IAdLogin != null))
+				Debug.Log("detected ad Banner " + str);
+				if (IAdLogin != null)
 				{
 					IAdLogin.createBanner();
 				}
 			}
 			else if (str.Contains("++ "))
 			{
-				Debug.Log((object)RuntimeServices.op_Addition("detected, give rep ", str));
+				Debug.Log("detected, give rep " + str);
 				str = str.Replace("++ ", string.Empty);
-				if ((str == staticV.name))
+				if (str == staticV.name)
 				{
-					Debug.Log((object)"detected, giving rep");
+					Debug.Log("detected, giving rep");
 					staticV.rep++;
-					networkView.RPC("ApplyGlobalChatText", RPCMode.All, new object[2]
-					{
-						RuntimeServices.op_Addition("1 Rep given to ", staticV.name),
-						2
-					});
+					networkView.RPC("ApplyGlobalChatText", RPCMode.All, "1 Rep given to " + staticV.name, 2);
 				}
 			}
 		}
 		if (mine != 3)
 		{
-			entries.Add((object)entry);
+			entries.Add(entry);
 		}
 	}
 
@@ -556,7 +521,7 @@ public class Chat : MonoBehaviour
 			waited = true;
 			yield break;
 		}
-		yield return (object)new WaitForSeconds(waitTimeChat);
+		yield return new WaitForSeconds(waitTimeChat);
 		waited = true;
 	}
 }

@@ -1,8 +1,5 @@
 using System;
-using System.Runtime.CompilerServices;
-using Boo.Lang.Runtime;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class Drums : MonoBehaviour
@@ -30,15 +27,15 @@ public class Drums : MonoBehaviour
 
 	public Drums()
 	{
-		widthScale = (float)Screen.width / 480f;
-		heightScale = (float)Screen.height / 320f;
+		widthScale = Screen.width / 480f;
+		heightScale = Screen.height / 320f;
 		waited = true;
 		waitTimeTouch = 0.3f;
 	}
 
 	public virtual void WaitTimeTouch(float temp)
 	{
-		Debug.Log((object)"remotely changed touch time");
+		Debug.Log("remotely changed touch time");
 		waitTimeTouch = temp;
 	}
 
@@ -47,85 +44,85 @@ public class Drums : MonoBehaviour
 		if (!MiraViaManager.showingMiraVia)
 		{
 			GUI.skin = customSkin;
-			if (GUI.Button(new Rect(5f * widthScale, 5f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, (GUIStyle)"drumsnare") && waited)
+			if (GUI.Button(new Rect(5f * widthScale, 5f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, "drumsnare") && waited)
 			{
 				numbers = 1;
-				((MonoBehaviour)this).StartCoroutine(playSound(numbers));
+				StartCoroutine(playSound(numbers));
 			}
-			if (GUI.Button(new Rect(5f * widthScale, 65f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, (GUIStyle)"drumsnare") && waited)
+			if (GUI.Button(new Rect(5f * widthScale, 65f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, "drumsnare") && waited)
 			{
 				numbers = 2;
-				((MonoBehaviour)this).StartCoroutine(playSound(numbers));
+				StartCoroutine(playSound(numbers));
 			}
-			if (GUI.Button(new Rect(5f * widthScale, 125f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, (GUIStyle)"drumsnare") && waited)
+			if (GUI.Button(new Rect(5f * widthScale, 125f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, "drumsnare") && waited)
 			{
 				numbers = 3;
-				((MonoBehaviour)this).StartCoroutine(playSound(numbers));
+				StartCoroutine(playSound(numbers));
 			}
-			if (GUI.Button(new Rect(5f * widthScale, 185f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, (GUIStyle)"drumkick") && waited)
+			if (GUI.Button(new Rect(5f * widthScale, 185f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, "drumkick") && waited)
 			{
 				numbers = 10;
-				((MonoBehaviour)this).StartCoroutine(playSound(numbers));
+				StartCoroutine(playSound(numbers));
 			}
-			if (GUI.Button(new Rect(75f * widthScale, 5f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, (GUIStyle)"drumsnare") && waited)
+			if (GUI.Button(new Rect(75f * widthScale, 5f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, "drumsnare") && waited)
 			{
 				numbers = 4;
-				((MonoBehaviour)this).StartCoroutine(playSound(numbers));
+				StartCoroutine(playSound(numbers));
 			}
-			if (GUI.Button(new Rect(75f * widthScale, 65f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, (GUIStyle)"drumsnare") && waited)
+			if (GUI.Button(new Rect(75f * widthScale, 65f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, "drumsnare") && waited)
 			{
 				numbers = 5;
-				((MonoBehaviour)this).StartCoroutine(playSound(numbers));
+				StartCoroutine(playSound(numbers));
 			}
-			if (GUI.Button(new Rect(75f * widthScale, 125f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, (GUIStyle)"drumsnare") && waited)
+			if (GUI.Button(new Rect(75f * widthScale, 125f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, "drumsnare") && waited)
 			{
 				numbers = 6;
-				((MonoBehaviour)this).StartCoroutine(playSound(numbers));
+				StartCoroutine(playSound(numbers));
 			}
-			if (GUI.Button(new Rect(75f * widthScale, 185f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, (GUIStyle)"maracas") && waited)
+			if (GUI.Button(new Rect(75f * widthScale, 185f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, "maracas") && waited)
 			{
 				numbers = 11;
-				((MonoBehaviour)this).StartCoroutine(playSound(numbers));
+				StartCoroutine(playSound(numbers));
 			}
-			if (GUI.Button(new Rect(145f * widthScale, 5f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, (GUIStyle)"cymbal") && waited)
+			if (GUI.Button(new Rect(145f * widthScale, 5f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, "cymbal") && waited)
 			{
 				numbers = 7;
-				((MonoBehaviour)this).StartCoroutine(playSound(numbers));
+				StartCoroutine(playSound(numbers));
 			}
-			if (GUI.Button(new Rect(145f * widthScale, 65f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, (GUIStyle)"cymbal") && waited)
+			if (GUI.Button(new Rect(145f * widthScale, 65f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, "cymbal") && waited)
 			{
 				numbers = 8;
-				((MonoBehaviour)this).StartCoroutine(playSound(numbers));
+				StartCoroutine(playSound(numbers));
 			}
-			if (GUI.Button(new Rect(145f * widthScale, 125f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, (GUIStyle)"cymbal") && waited)
+			if (GUI.Button(new Rect(145f * widthScale, 125f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, "cymbal") && waited)
 			{
 				numbers = 9;
-				((MonoBehaviour)this).StartCoroutine(playSound(numbers));
+				StartCoroutine(playSound(numbers));
 			}
-			if (GUI.Button(new Rect(145f * widthScale, 185f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, (GUIStyle)"tambourine") && waited)
+			if (GUI.Button(new Rect(145f * widthScale, 185f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, "tambourine") && waited)
 			{
 				numbers = 12;
-				((MonoBehaviour)this).StartCoroutine(playSound(numbers));
+				StartCoroutine(playSound(numbers));
 			}
-			if (GUI.Button(new Rect(215f * widthScale, 5f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, (GUIStyle)"drumalt") && waited)
+			if (GUI.Button(new Rect(215f * widthScale, 5f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, "drumalt") && waited)
 			{
 				numbers = 13;
-				((MonoBehaviour)this).StartCoroutine(playSound(numbers));
+				StartCoroutine(playSound(numbers));
 			}
-			if (GUI.Button(new Rect(215f * widthScale, 65f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, (GUIStyle)"drumalt") && waited)
+			if (GUI.Button(new Rect(215f * widthScale, 65f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, "drumalt") && waited)
 			{
 				numbers = 14;
-				((MonoBehaviour)this).StartCoroutine(playSound(numbers));
+				StartCoroutine(playSound(numbers));
 			}
-			if (GUI.Button(new Rect(215f * widthScale, 125f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, (GUIStyle)"drumalt") && waited)
+			if (GUI.Button(new Rect(215f * widthScale, 125f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, "drumalt") && waited)
 			{
 				numbers = 15;
-				((MonoBehaviour)this).StartCoroutine(playSound(numbers));
+				StartCoroutine(playSound(numbers));
 			}
-			if (GUI.Button(new Rect(215f * widthScale, 185f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, (GUIStyle)"triangle") && waited)
+			if (GUI.Button(new Rect(215f * widthScale, 185f * heightScale, 50f * heightScale, 50f * heightScale), string.Empty, "triangle") && waited)
 			{
 				numbers = 16;
-				((MonoBehaviour)this).StartCoroutine(playSound(numbers));
+				StartCoroutine(playSound(numbers));
 			}
 		}
 	}
@@ -139,12 +136,8 @@ public class Drums : MonoBehaviour
 		myGUITexture.transform.position = new Vector3(myGUITexture.transform.position.x, mousePosition.y,
 			myGUITexture.transform.position.z);
 		sounds[number].audio.Play();
-		networkView.RPC("networkEvent", RPCMode.Others, new object[2]
-		{
-			number,
-			mousePosition
-		});
-		yield return (object)new WaitForSeconds(waitTimeTouch);
+		networkView.RPC("networkEvent", RPCMode.Others, number, mousePosition);
+		yield return new WaitForSeconds(waitTimeTouch);
 		myGUITexture.transform.position = new Vector3(-0.5f, myGUITexture.transform.position.y,
 			myGUITexture.transform.position.z);
 		myGUITexture.transform.position = new Vector3(myGUITexture.transform.position.x, -0.5f,
@@ -157,7 +150,7 @@ public class Drums : MonoBehaviour
 	{
 		sounds[number].audio.Play();
 		othersGUITexture.transform.position = new Vector3(mousePos.x, mousePos.y, 0f);
-		yield return (object)new WaitForSeconds(waitTimeTouch);
+		yield return new WaitForSeconds(waitTimeTouch);
 		othersGUITexture.transform.position = new Vector3(-0.5f, othersGUITexture.transform.position.y,
 			othersGUITexture.transform.position.z);
 		othersGUITexture.transform.position = new Vector3(othersGUITexture.transform.position.x, -0.5f,

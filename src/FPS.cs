@@ -1,8 +1,5 @@
 using System;
-using System.Runtime.CompilerServices;
-using Boo.Lang.Runtime;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class FPS : MonoBehaviour
@@ -20,7 +17,7 @@ public class FPS : MonoBehaviour
 	public virtual void Update()
 	{
 		fps = 1 / Time.smoothDeltaTime;
-		fpses.Add((object)fps);
+		fpses.Add(fps);
 	}
 
 	public virtual System.Collections.IEnumerator Start()
@@ -28,15 +25,15 @@ public class FPS : MonoBehaviour
 		while (true)
 		{
 			float nfps = 0f;
-			System.Collections.IEnumerator enumerator = UnityRuntimeServices.GetEnumerator((object)fpses);
+			System.Collections.IEnumerator enumerator = fpses.GetEnumerator();
 			while (enumerator.MoveNext())
 			{
-				float f = RuntimeServices.UnboxSingle(enumerator.Current);
-				nfps += f / (float)fpses.length;
+				float f = (float)enumerator.Current;
+				nfps += f / fpses.length;
 			}
-			guiText.text = RuntimeServices.op_Addition("FPS: ", (object)Mathf.Round(nfps));
+			guiText.text = "FPS: " + Mathf.Round(nfps);
 			fpses.length = 0;
-			yield return (object)new WaitForSeconds(0.3f);
+			yield return new WaitForSeconds(0.3f);
 		}
 	}
 }
