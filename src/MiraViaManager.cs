@@ -15,8 +15,6 @@ public class MiraViaManager : MonoBehaviour {
 	private int adEvent;
 	private int AdNumber;
 	private int AdAmount;
-	[System.NonSerialized]
-            
 	public static bool showingMiraVia;
 	private int Id;
 	private string Name = "More awesome games !";
@@ -44,18 +42,15 @@ public class MiraViaManager : MonoBehaviour {
 	widthScale = Screen.width / 480f;
 	heightScale = Screen.height / 320f;
 	}
-	static MiraViaManager ()
-	{
-	}
 
-	new public void Start ()
+	public void Start ()
 	{
 		 DontDestroyOnLoad(gameObject);
 		// Font sizes follow the height scale, so text grows with the screen height. This writes to
 		// the shared GUISkin asset itself.
-		customSkin.label.fontSize = (int)(23 * (heightScale));
-		customSkin.button.fontSize = (int)(25 * (heightScale));
-		customSkin.box.fontSize = (int)(14 * (heightScale));
+		customSkin.label.fontSize = (int)(23 * heightScale);
+		customSkin.button.fontSize = (int)(25 * heightScale);
+		customSkin.box.fontSize = (int)(14 * heightScale);
 		// Insets are resized by heightScale on both axes so the images keep their aspect ratio.
 		// Only the x position follows the width.
 		Rect inset1 = objects[1].guiTexture.pixelInset;
@@ -73,7 +68,7 @@ public class MiraViaManager : MonoBehaviour {
 		StartCoroutine(getAdAmount());
 	}
 
-	new public void OnLevelWasLoaded ()
+	public void OnLevelWasLoaded ()
 	{
 		// Before the ad count is known, or when it is zero, a new scene keeps whichever ad is
 		// already showing.
@@ -82,7 +77,7 @@ public class MiraViaManager : MonoBehaviour {
 		}
 	}
 
-	new public IEnumerator getAdAmount ()
+	public IEnumerator getAdAmount ()
 	{
 		WWWForm form = new WWWForm();
 		form.AddField("adNumber", 0);
@@ -116,7 +111,7 @@ public class MiraViaManager : MonoBehaviour {
 		}
 	}
 
-	new public void setAd ()
+	public void setAd ()
 	{
 		Name = ArrayName[AdNumber];
 		Url = ArrayUrl[AdNumber];
@@ -128,14 +123,14 @@ public class MiraViaManager : MonoBehaviour {
 		// The byte casts keep only the low 8 bits, so a colour value outside 0..255 wraps instead
 		// of being clamped. For example, 300 becomes 44. Alpha is fixed at 128, which is half
 		// transparent.
-		borderColour = new Color32((byte)((int)ColourR), (byte)((int)ColourG), (byte)((int)ColourB), (byte)128);
+		borderColour = new Color32((byte)ColourR, (byte)ColourG, (byte)ColourB, 128);
 		objects[1].guiTexture.texture = ArrayT2D[AdNumber];
 		objects[3].guiTexture.texture = ArrayT2D[AdNumber];
 		objects[0].guiTexture.color = borderColour;
 		objects[2].guiTexture.color = borderColour;
 	}
 
-	new public void setOffline ()
+	public void setOffline ()
 	{
 		Name = "More awesome games !";
 		Url = "http://promo.example/portfolio.php";
@@ -144,14 +139,14 @@ public class MiraViaManager : MonoBehaviour {
 		ColourG = 0;
 		ColourB = 0;
 		Imageurl = string.Empty;
-		borderColour = new Color32((byte)((int)0), (byte)((int)0), (byte)((int)0), (byte)128);
+		borderColour = new Color32(0, 0, 0, 128);
 		objects[1].guiTexture.texture = offlineImage;
 		objects[3].guiTexture.texture = offlineImage;
 		objects[0].guiTexture.color = borderColour;
 		objects[2].guiTexture.color = borderColour;
 	}
 
-	new public IEnumerator downloadImage ()
+	public IEnumerator downloadImage ()
 	{
 		int adNumber = AdNumber;
 		WWW www = new WWW(ArrayImageurl[AdNumber]);
@@ -159,8 +154,7 @@ public class MiraViaManager : MonoBehaviour {
 		// A scene that loaded meanwhile may have picked another ad; this image is for adNumber.
 		AdNumber = adNumber;
 		if (www.error != null) {
-		string currentStatus = www.error;
-		Debug.Log(currentStatus + " errooorr");
+		Debug.Log(www.error + " errooorr");
 		objects[1].guiTexture.texture = offlineImage;
 		objects[3].guiTexture.texture = offlineImage;
 		}
@@ -174,7 +168,7 @@ public class MiraViaManager : MonoBehaviour {
 		}
 	}
 
-	new public IEnumerator getData ()
+	public IEnumerator getData ()
 	{
 		// Random.Range with int arguments excludes the maximum, so this yields 1..AdAmount. When
 		// AdAmount is 0 it returns 1, which would be out of range for the length-1 arrays, so the
@@ -197,8 +191,7 @@ public class MiraViaManager : MonoBehaviour {
 		setOffline();
 		}
 		else {
-		string data = www.text;
-		string[] values = data.Split(char.Parse("|"));
+		string[] values = www.text.Split('|');
 		int id;
 		int colourR;
 		int colourG;
@@ -223,37 +216,36 @@ public class MiraViaManager : MonoBehaviour {
 		}
 	}
 
-	new public IEnumerator postClicks ()
+	public IEnumerator postClicks ()
 	{
 		WWWForm form = new WWWForm();
 		form.AddField("adNumber", AdNumber);
 		form.AddField("clicks", AdNumber);
 		WWW www = new WWW("http://promo.example/MiraVia/MiraVia.php", form);
 		yield return www;
-		if (www.text == ("done")) {
+		if (www.text == "done") {
 		}
 	}
 
-	new public IEnumerator postAfterClicks ()
+	public IEnumerator postAfterClicks ()
 	{
 		WWWForm form = new WWWForm();
 		form.AddField("adNumber", AdNumber);
 		form.AddField("afterClicks", AdNumber);
 		WWW www = new WWW("http://promo.example/MiraVia/MiraVia.php", form);
 		yield return www;
-		if (www.text == ("done")) {
+		if (www.text == "done") {
 		}
 	}
 
-	new public void OnGUI ()
+	public void OnGUI ()
 	{
-		bool flag = true;
 		GUI.skin = customSkin;
-		GUI.Label(new Rect(10 * (widthScale), 285 * (heightScale), 270 * (widthScale), 35 * (heightScale)), Name);
+		GUI.Label(new Rect(10 * widthScale, 285 * heightScale, 270 * widthScale, 35 * heightScale), Name);
 		if (showAd == false) {
-		GUI.Box(new Rect(360 * (widthScale), 286 * (heightScale), 110 * (widthScale), 20 * (heightScale)), "Click to");
-		GUI.Box(new Rect(360 * (widthScale), 301 * (heightScale), 110 * (widthScale), 20 * (heightScale)), "see more !");
-		if (GUI.Button(new Rect(0 * (widthScale), 290 * (heightScale), 480 * (widthScale), 30 * (heightScale)), string.Empty, "0empty")) {
+		GUI.Box(new Rect(360 * widthScale, 286 * heightScale, 110 * widthScale, 20 * heightScale), "Click to");
+		GUI.Box(new Rect(360 * widthScale, 301 * heightScale, 110 * widthScale, 20 * heightScale), "see more !");
+		if (GUI.Button(new Rect(0 * widthScale, 290 * heightScale, 480 * widthScale, 30 * heightScale), string.Empty, "0empty")) {
 		// This static flag lets other scripts know the banner is open. It stays true until
 		// bannerDown finishes.
 		showingMiraVia = true;
@@ -268,24 +260,24 @@ public class MiraViaManager : MonoBehaviour {
 		InvokeRepeating("bannerUp", .04f, .04f);
 		}
 		}
-		else if (showAd == flag && adEvent == 1) {
-		GUI.Box(new Rect(280 * (widthScale), 170 * (heightScale), 160 * (widthScale), 110 * (heightScale)), Info);
-		GUI.Box(new Rect(295 * (widthScale), 286 * (heightScale), 145 * (widthScale), 20 * (heightScale)), "Click for website Or");
-		GUI.Box(new Rect(295 * (widthScale), 301 * (heightScale), 145 * (widthScale), 20 * (heightScale)), "Search your store !");
-		if (GUI.Button(new Rect(440 * (widthScale), 170 * (heightScale), 40 * (widthScale), 45 * (heightScale)), "X")) {
+		else if (showAd && adEvent == 1) {
+		GUI.Box(new Rect(280 * widthScale, 170 * heightScale, 160 * widthScale, 110 * heightScale), Info);
+		GUI.Box(new Rect(295 * widthScale, 286 * heightScale, 145 * widthScale, 20 * heightScale), "Click for website Or");
+		GUI.Box(new Rect(295 * widthScale, 301 * heightScale, 145 * widthScale, 20 * heightScale), "Search your store !");
+		if (GUI.Button(new Rect(440 * widthScale, 170 * heightScale, 40 * widthScale, 45 * heightScale), "X")) {
 		showAd = false;
 		objects[0].SetActive(false);
 		objects[1].SetActive(false);
 		InvokeRepeating("bannerDown", .04f, .04f);
 		}
-		if (GUI.Button(new Rect(0 * (widthScale), 175 * (heightScale), 435 * (widthScale), 145 * (heightScale)), string.Empty, "0empty")) {
+		if (GUI.Button(new Rect(0 * widthScale, 175 * heightScale, 435 * widthScale, 145 * heightScale), string.Empty, "0empty")) {
 		StartCoroutine(postAfterClicks());
 		Application.OpenURL(Url);
 		}
 		}
 	}
 
-	new public void bannerUp ()
+	public void bannerUp ()
 	{
 		// The banner steps up 0.04 every 0.04 s and snaps to 0.35 when it stops. About 9 steps
 		// take it there from 0.
@@ -306,7 +298,7 @@ public class MiraViaManager : MonoBehaviour {
 		}
 	}
 
-	new public void bannerDown ()
+	public void bannerDown ()
 	{
 		// The banner snaps to 0 at the end so any overshoot from stepping down is removed.
 		if (adMove.transform.position.y > 0) {
@@ -323,9 +315,5 @@ public class MiraViaManager : MonoBehaviour {
 		adEvent = 0;
 		objects[3].SetActive(true);
 		}
-	}
-
-	new public void Main ()
-	{
 	}
 }
