@@ -4,12 +4,8 @@ using UnityEngine;
 [Serializable]
 public class DontDestroyOnLoad : MonoBehaviour
 {
-	public DontDestroyOnLoad()
-	{
-	}
-
 	public virtual void Start()
 	{
-		UnityEngine.Object.DontDestroyOnLoad((UnityEngine.Object)gameObject);
+		UnityEngine.Object.DontDestroyOnLoad(gameObject);
 	}
 }

@@ -53,13 +53,13 @@ using UnityEngine;
 		
 		PlayerPrefs.SetString("NAME", staticV.name);
 		
-		PlayerPrefs.SetInt("TIMEPLAYED", (int)staticV.timePlayed);
+		PlayerPrefs.SetInt("TIMEPLAYED", staticV.timePlayed);
 		
-		PlayerPrefs.SetInt("REP", (int)staticV.rep);
+		PlayerPrefs.SetInt("REP", staticV.rep);
 		
-		PlayerPrefs.SetInt("BASSDROP", (int)staticV.scoreHighestBassDrop);
+		PlayerPrefs.SetInt("BASSDROP", staticV.scoreHighestBassDrop);
 		
-		PlayerPrefs.SetInt("FLAPPYRIFFS", (int)staticV.scoreHighestFlappyRiffs);
+		PlayerPrefs.SetInt("FLAPPYRIFFS", staticV.scoreHighestFlappyRiffs);
 		
 		PlayerPrefs.Save();
 		

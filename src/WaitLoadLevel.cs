@@ -12,6 +12,4 @@ public class WaitLoadLevel : MonoBehaviour
         yield return new WaitForSeconds(destroyTime);
         Application.LoadLevel(lvlname);
     }
-
-    public virtual void Main() {}
 }

@@ -40,6 +40,4 @@ public class fadeInOut : MonoBehaviour
             myGui.enabled = false;
         }
     }
-
-    public virtual void Main() {}
 }

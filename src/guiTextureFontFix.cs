@@ -35,6 +35,4 @@ public class guiTextureFontFix : MonoBehaviour
             guiTexture.pixelInset = inset;
         }
     }
-
-    public virtual void Main() {}
 }
