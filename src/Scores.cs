@@ -17,7 +17,7 @@ public class Scores : MonoBehaviour
 
     string ScoreUrl = "http://www.scoreboard.example/highscores/ScoresTP.php?";
     string positions = string.Empty;
-    int tempNo = 0;
+    int positionNo = 0;
 
     int scrollheight = 145; //default setup;
     public string ipaddress = string.Empty;
@@ -76,10 +76,10 @@ public class Scores : MonoBehaviour
 
     public IEnumerator Positions()
     {
-        while (tempNo < getLimitScore)
+        while (positionNo < getLimitScore)
         {
-            tempNo += 1;
-            positions = positions + tempNo + "\n";
+            positionNo += 1;
+            positions = positions + positionNo + "\n";
             yield return null;
         }
     }
@@ -129,8 +129,6 @@ public class Scores : MonoBehaviour
     {
         if (!MiraViaManager.showingMiraVia)
         {
-            bool temp = true;
-
             GUI.skin = customSkin;
             if (GUI.Button(new Rect(435 * widthScale, 0 * heightScale, 40 * heightScale, 40 * heightScale), string.Empty, "back"))
             {
@@ -140,10 +138,10 @@ public class Scores : MonoBehaviour
             }
 
             GUI.Box(new Rect(360 * widthScale, 54 * heightScale, 11 * heightScale, 11 * heightScale), string.Empty, "clock");
-            GUI.Label(new Rect(374 * widthScale, 50 * heightScale, 104 * widthScale, 20 * heightScale), "Time: " + "" + staticV.timePlayed + "s", "timer");
+            GUI.Label(new Rect(374 * widthScale, 50 * heightScale, 104 * widthScale, 20 * heightScale), "Time: " + staticV.timePlayed + "s", "timer");
 
             GUI.Box(new Rect(360 * widthScale, 74 * heightScale, 11 * heightScale, 11 * heightScale), string.Empty, "star");
-            GUI.Label(new Rect(374 * widthScale, 70 * heightScale, 104 * widthScale, 20 * heightScale), "Rep: " + "" + staticV.rep, "timer");
+            GUI.Label(new Rect(374 * widthScale, 70 * heightScale, 104 * widthScale, 20 * heightScale), "Rep: " + staticV.rep, "timer");
 
             inputField = GUI.TextField(new Rect(360* widthScale, 90 * heightScale, 120 * widthScale, 30 * heightScale), inputField, 9); //Player name input box.
 
@@ -156,10 +154,10 @@ public class Scores : MonoBehaviour
             if (inputField.Length<2 || inputField.Length>9 || inputField.Contains("  ")) notify = "Please enter a valid name before submitting your score.";
             else if (staticV.timePlayed <= 200) notify = "Score too low, try playing the game first! :)";
             else if (staticV.timePlayedSubmitted >= staticV.timePlayed - 200 && !justSubmitted) notify = "Score too similar to last submission.";
-            else if (staticV.hasSubmitted == temp && !justSubmitted) notify = "Score recently submitted. Try playing some more."; //hasSubmitted true criteria met
+            else if (staticV.hasSubmitted && !justSubmitted) notify = "Score recently submitted. Try playing some more."; //hasSubmitted true criteria met
             else if (staticV.fullBan == 1) notify = "You are fully banned";
-            else if (staticV.tempBan == temp) notify = "You are temporary banned";
-            else if (staticV.hasSubmitted == temp && justSubmitted == temp) notify = "Score posted!\nThank you for playing!";
+            else if (staticV.tempBan) notify = "You are temporary banned";
+            else if (staticV.hasSubmitted && justSubmitted) notify = "Score posted!\nThank you for playing!";
             else
             {
                 checkWords();
@@ -275,6 +273,4 @@ public class Scores : MonoBehaviour
             inputField = inputField.Replace("developer", "imposter");
         }
     }
-
-    public virtual void Main() {}
 }
