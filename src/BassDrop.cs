@@ -50,9 +50,9 @@ public class BassDrop : MonoBehaviour {
 		scoreHighest = staticV.scoreHighestBassDrop;
 	}
 
-	public virtual void WaitTimeTouch(float temp){
+	public virtual void WaitTimeTouch(float waitTime){
 		Debug.Log("remotely changed touch time");
-		waitTimeTouch = temp;
+		waitTimeTouch = waitTime;
 	}
 
 	void FixedUpdate (){
@@ -129,12 +129,11 @@ public class BassDrop : MonoBehaviour {
 
 	public virtual void spawn (){ 
 		// The int overload excludes its upper bound, so x is a whole number from -13 to -1.
-		var rangeVert = Random.Range(-13, 0);
-		object2.transform.position = new Vector3(rangeVert, 15, 4.9f);
+		var rangeHorizontal = Random.Range(-13, 0);
+		object2.transform.position = new Vector3(rangeHorizontal, 15, 4.9f);
 
 		// The float overload includes both bounds, e.g. 0.05 to 0.25 per step in the first tier.
-		var range = Random.Range(fallSpeedMin, fallSpeedMax) ;
-		fallSpeed = range;
+		fallSpeed = Random.Range(fallSpeedMin, fallSpeedMax);
 
         networkView.RPC("setStats3", RPCMode.Others, lives); 
 	}
@@ -149,11 +148,8 @@ public class BassDrop : MonoBehaviour {
         playRandom(range);      
 	}
 
-	/// <summary>
-	/// number is unboxed with a cast, so it must be a boxed int or the cast throws.
-	/// </summary>
-	public virtual void playRandom (object number){
-		sounds[(int) number].audio.Play();
+	public virtual void playRandom (int number){
+		sounds[number].audio.Play();
 	}
 
     [RPC]

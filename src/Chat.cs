@@ -43,7 +43,7 @@ public class Chat : MonoBehaviour
 
 	public GUIStyle style;
 
-	private float temp;
+	private float waitTime;
 
 	private Rect windowRect;
 
@@ -62,7 +62,7 @@ public class Chat : MonoBehaviour
 		charLimit = 20;
 		waitTimeChat = 3f;
 		waitTimeRep = 60f;
-		temp = 99f;
+		waitTime = 99f;
 		windowRect = new Rect(0f * widthScale, 40f * heightScale, 480f * widthScale, 280f * heightScale);
 	}
 
@@ -436,23 +436,23 @@ public class Chat : MonoBehaviour
 			else if (str.Contains("Developer: /wait "))
 			{
 				str = str.Replace("Developer: /wait ", string.Empty);
-				temp = 99f;
-				if (float.TryParse(str, out temp) && temp >= 0.1f && temp <= 99f)
+				waitTime = 99f;
+				if (float.TryParse(str, out waitTime) && waitTime >= 0.1f && waitTime <= 99f)
 				{
-					Debug.Log("setting time" + temp);
-					waitTimeChat = temp;
+					Debug.Log("setting time" + waitTime);
+					waitTimeChat = waitTime;
 					ApplyGlobalChatText("Chat wait time " + waitTimeChat + "s", 2);
 				}
 			}
 			else if (str.Contains("Developer: /waitcam "))
 			{
 				str = str.Replace("Developer: /waitcam ", string.Empty);
-				temp = 99f;
-				if (float.TryParse(str, out temp) && temp >= 0.1f && temp <= 99f)
+				waitTime = 99f;
+				if (float.TryParse(str, out waitTime) && waitTime >= 0.1f && waitTime <= 99f)
 				{
-					Debug.Log("setting time Cam" + temp);
-					Camera.main.SendMessage("WaitTimeTouch", temp);
-					ApplyGlobalChatText("Touch wait time " + temp + "s", 2);
+					Debug.Log("setting time Cam" + waitTime);
+					Camera.main.SendMessage("WaitTimeTouch", waitTime);
+					ApplyGlobalChatText("Touch wait time " + waitTime + "s", 2);
 				}
 			}
 			else if (str.Contains("/rep "))

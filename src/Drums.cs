@@ -33,10 +33,10 @@ public class Drums : MonoBehaviour
 		waitTimeTouch = 0.3f;
 	}
 
-	public virtual void WaitTimeTouch(float temp)
+	public virtual void WaitTimeTouch(float waitTime)
 	{
 		Debug.Log("remotely changed touch time");
-		waitTimeTouch = temp;
+		waitTimeTouch = waitTime;
 	}
 
 	public virtual void OnGUI()

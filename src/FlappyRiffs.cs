@@ -50,9 +50,9 @@ public class FlappyRiffs : MonoBehaviour {
 		scoreHighest = staticV.scoreHighestFlappyRiffs;
 	}
 
-	public void WaitTimeTouch(float temp) {
+	public void WaitTimeTouch(float waitTime) {
 		Debug.Log("remotely changed touch time");
-		waitTimeTouch = temp;
+		waitTimeTouch = waitTime;
 	}
 
 	/// <summary>
@@ -141,8 +141,7 @@ public class FlappyRiffs : MonoBehaviour {
 		// The int overload of Random.Range excludes the upper bound, so the height is -6 to 8.
 		int random = UnityEngine.Random.Range(-6, 9);
 		object2.transform.position = new Vector3(23, random, 4.9f);
-		float randomFall = UnityEngine.Random.Range(fallSpeedMin, fallSpeedMax);
-		fallSpeed = randomFall;
+		fallSpeed = UnityEngine.Random.Range(fallSpeedMin, fallSpeedMax);
 	}
 
 	public void scoreUp() {

@@ -33,10 +33,10 @@ public class Keyboard : MonoBehaviour
 	/// <summary>
 	/// Changes how long a touch marker stays visible and how long input stays locked after a tap.
 	/// </summary>
-	public void WaitTimeTouch(float temp)
+	public void WaitTimeTouch(float waitTime)
 	{
 		Debug.Log("remotely changed touch time");
-		waitTimeTouch = temp;
+		waitTimeTouch = waitTime;
 	}
 
 	/// <summary>
