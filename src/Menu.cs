@@ -7,7 +7,7 @@ public class Menu : MonoBehaviour
 	public GUISkin customSkin = null;
 	private float widthScale;
 	private float heightScale;
-	private GameObject button1;
+	private GameObject button2;
 	public GameObject[] effects= null;
 	private int _event;
 	public GameObject iAdSpawn = null;
@@ -26,7 +26,7 @@ public class Menu : MonoBehaviour
 	{
 		// Font scales with height: 34 at 320 pixels tall, 68 at 640.
 		customSkin.button.fontSize = (int)(34*heightScale);
-		button1 = GameObject.Find("Button2");
+		button2 = GameObject.Find("Button2");
 
 		// Keeps the game running and networking while the app is unfocused.
 		Application.runInBackground = true;
@@ -51,7 +51,7 @@ public class Menu : MonoBehaviour
 			{
 				if(IAdLogin) IAdLogin.createBanner();
 
-				if(button1) button1.audio.Play();
+				if(button2) button2.audio.Play();
 				
 				_event = 1;
 				InvokeRepeating("activateEffect", 0.02f, 0.02f);
@@ -61,7 +61,7 @@ public class Menu : MonoBehaviour
 			                       150*widthScale, 60*heightScale), 
 			              "Bonus"))
 			{
-				if(button1) button1.audio.Play();
+				if(button2) button2.audio.Play();
 				
 				_event = 2; 
 				InvokeRepeating("activateEffect", 0.02f, 0.02f);
@@ -71,7 +71,7 @@ public class Menu : MonoBehaviour
 			                       150*widthScale, 60*heightScale), 
 			              "Scores"))
 			{
-				if(button1) button1.audio.Play();
+				if(button2) button2.audio.Play();
 
 				_event = 3; 
 				// Scores steps every 0.04 s instead of 0.02 s, so its highlight grows half as
