@@ -48,9 +48,9 @@ public class MiraViaManager : MonoBehaviour {
 		 DontDestroyOnLoad(gameObject);
 		// Font sizes follow the height scale, so text grows with the screen height. This writes to
 		// the shared GUISkin asset itself.
-		customSkin.label.fontSize = (int)(23 * heightScale);
-		customSkin.button.fontSize = (int)(25 * heightScale);
-		customSkin.box.fontSize = (int)(14 * heightScale);
+		customSkin.label.fontSize = (int)(23 * (heightScale));
+		customSkin.button.fontSize = (int)(25 * (heightScale));
+		customSkin.box.fontSize = (int)(14 * (heightScale));
 		// Insets are resized by heightScale on both axes so the images keep their aspect ratio.
 		// Only the x position follows the width.
 		Rect inset1 = objects[1].guiTexture.pixelInset;
@@ -241,11 +241,11 @@ public class MiraViaManager : MonoBehaviour {
 	public void OnGUI ()
 	{
 		GUI.skin = customSkin;
-		GUI.Label(new Rect(10 * widthScale, 285 * heightScale, 270 * widthScale, 35 * heightScale), Name);
+		GUI.Label(new Rect(10 * (widthScale), 285 * (heightScale), 270 * (widthScale), 35 * (heightScale)), Name);
 		if (showAd == false) {
-		GUI.Box(new Rect(360 * widthScale, 286 * heightScale, 110 * widthScale, 20 * heightScale), "Click to");
-		GUI.Box(new Rect(360 * widthScale, 301 * heightScale, 110 * widthScale, 20 * heightScale), "see more !");
-		if (GUI.Button(new Rect(0 * widthScale, 290 * heightScale, 480 * widthScale, 30 * heightScale), string.Empty, "0empty")) {
+		GUI.Box(new Rect(360 * (widthScale), 286 * (heightScale), 110 * (widthScale), 20 * (heightScale)), "Click to");
+		GUI.Box(new Rect(360 * (widthScale), 301 * (heightScale), 110 * (widthScale), 20 * (heightScale)), "see more !");
+		if (GUI.Button(new Rect(0 * (widthScale), 290 * (heightScale), 480 * (widthScale), 30 * (heightScale)), string.Empty, "0empty")) {
 		// This static flag lets other scripts know the banner is open. It stays true until
 		// bannerDown finishes.
 		showingMiraVia = true;
@@ -261,16 +261,16 @@ public class MiraViaManager : MonoBehaviour {
 		}
 		}
 		else if (showAd && adEvent == 1) {
-		GUI.Box(new Rect(280 * widthScale, 170 * heightScale, 160 * widthScale, 110 * heightScale), Info);
-		GUI.Box(new Rect(295 * widthScale, 286 * heightScale, 145 * widthScale, 20 * heightScale), "Click for website Or");
-		GUI.Box(new Rect(295 * widthScale, 301 * heightScale, 145 * widthScale, 20 * heightScale), "Search your store !");
-		if (GUI.Button(new Rect(440 * widthScale, 170 * heightScale, 40 * widthScale, 45 * heightScale), "X")) {
+		GUI.Box(new Rect(280 * (widthScale), 170 * (heightScale), 160 * (widthScale), 110 * (heightScale)), Info);
+		GUI.Box(new Rect(295 * (widthScale), 286 * (heightScale), 145 * (widthScale), 20 * (heightScale)), "Click for website Or");
+		GUI.Box(new Rect(295 * (widthScale), 301 * (heightScale), 145 * (widthScale), 20 * (heightScale)), "Search your store !");
+		if (GUI.Button(new Rect(440 * (widthScale), 170 * (heightScale), 40 * (widthScale), 45 * (heightScale)), "X")) {
 		showAd = false;
 		objects[0].SetActive(false);
 		objects[1].SetActive(false);
 		InvokeRepeating("bannerDown", .04f, .04f);
 		}
-		if (GUI.Button(new Rect(0 * widthScale, 175 * heightScale, 435 * widthScale, 145 * heightScale), string.Empty, "0empty")) {
+		if (GUI.Button(new Rect(0 * (widthScale), 175 * (heightScale), 435 * (widthScale), 145 * (heightScale)), string.Empty, "0empty")) {
 		StartCoroutine(postAfterClicks());
 		Application.OpenURL(Url);
 		}
